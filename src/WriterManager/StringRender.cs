@@ -2,7 +2,6 @@ namespace WriterManager
 {
 	using System;
 	using System.Globalization;
-	using WriterManager.Controls;
 
 	/// <summary>
 	/// Class to manage objects glyph

@@ -84,7 +84,7 @@ namespace WriterManager {
 			// Hide the warning before selecting the stored mode; that selection matches the
 			// current mode, so it never shows the warning.
 			label202.Visible = false;
-			this.comboBox201.SelectedIndex = (int)(GlobalEnvironment.HtmlImgToClipboard == ImageSharingMode.EmbeddedData ? 0 : 1);
+			this.comboBox201.SelectedIndex = (int)(GlobalEnvironment.HtmlImgToClipboard == ImageSharingMode.DataURI ? 0 : 1);
 
 			label401.Visible = GlobalEnvironment.PowerModeEnabled;
 			// The Debug tab stays hidden unless power mode or the debug log is on; Ctrl+Shift+D on
@@ -151,7 +151,7 @@ namespace WriterManager {
 		}
 
 		void ComboBox201SelectedIndexChanged(object sender, EventArgs e) {
-			ImageSharingMode imgMode = (comboBox201.SelectedIndex == 0 ? ImageSharingMode.EmbeddedData : ImageSharingMode.TemporaryFiles);
+			ImageSharingMode imgMode = (comboBox201.SelectedIndex == 0 ? ImageSharingMode.DataURI : ImageSharingMode.TemporaryFile);
 			// Warn only when the clipboard already holds writer data copied under a different
 			// image mode.
 			if (Clipboard.ContainsData("SMath.WriterData") && GlobalEnvironment.HtmlImgToClipboard != imgMode) {
@@ -225,7 +225,7 @@ namespace WriterManager {
 			GlobalEnvironment.DefaultWrapRatio = (double)(this.numericUpDownEx101.Value / 100m);
 			GlobalEnvironment.AlignToMargins = this.comboBox101.SelectedIndex == 1;
 
-			GlobalEnvironment.HtmlImgToClipboard = comboBox201.SelectedIndex == 0 ? ImageSharingMode.EmbeddedData : ImageSharingMode.TemporaryFiles;
+			GlobalEnvironment.HtmlImgToClipboard = comboBox201.SelectedIndex == 0 ? ImageSharingMode.DataURI : ImageSharingMode.TemporaryFile;
 
 			GlobalEnvironment.DebugLogEnabled = this.checkBox401.Checked;
 
@@ -260,7 +260,7 @@ namespace WriterManager {
 			this.tabControl1 = new System.Windows.Forms.TabControl();
 			this.tabPage1 = new System.Windows.Forms.TabPage();
 			this.label103 = new System.Windows.Forms.Label();
-			this.numericUpDownEx101 = new SMath.Controls.NumericUpDownEx();
+			this.numericUpDownEx101 = new NumericUpDownEx();
 			this.label101 = new System.Windows.Forms.Label();
 			this.label102 = new System.Windows.Forms.Label();
 			this.tabPage2 = new System.Windows.Forms.TabPage();
@@ -716,7 +716,7 @@ namespace WriterManager {
 			this.button2 = new System.Windows.Forms.Button();
 			this.pnlOptions = new System.Windows.Forms.Panel();
 			this.comboBox1 = new System.Windows.Forms.ComboBox();
-			this.numericUpDownEx1 = new SMath.Controls.NumericUpDownEx();
+			this.numericUpDownEx1 = new NumericUpDownEx();
 			this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
 			this.pnlOptions.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownEx1)).BeginInit();

@@ -144,13 +144,13 @@ namespace System.Windows.Forms{
         /// </summary>
         private VerticalMenu MyControl;
 
-        public override void Initialize(ComponentModel.IComponent component){
+        public override void Initialize(global::System.ComponentModel.IComponent component){
             base.Initialize(component);
             MyControl = (VerticalMenu) component;
-            var selectionService = (ComponentModel.Design.ISelectionService) GetService(
-                typeof (ComponentModel.Design.ISelectionService));
-            var componentChangeService = (ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (ComponentModel.Design.IComponentChangeService));
+            var selectionService = (global::System.ComponentModel.Design.ISelectionService) GetService(
+                typeof (global::System.ComponentModel.Design.ISelectionService));
+            var componentChangeService = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
+                typeof (global::System.ComponentModel.Design.IComponentChangeService));
             // These handlers are removed again in Dispose.
             selectionService.SelectionChanged += OnSelectionChanged;
             componentChangeService.ComponentRemoving += OnComponentRemoving;
@@ -162,10 +162,10 @@ namespace System.Windows.Forms{
             get { return MyControl.MenuToolStrip.Items; }
         }
 
-        public override ComponentModel.Design.DesignerVerbCollection Verbs{
+        public override global::System.ComponentModel.Design.DesignerVerbCollection Verbs{
             get{
-                return new ComponentModel.Design.DesignerVerbCollection{
-                                                                            new ComponentModel.Design.DesignerVerb(
+                return new global::System.ComponentModel.Design.DesignerVerbCollection{
+                                                                            new global::System.ComponentModel.Design.DesignerVerb(
                                                                                 "&Add Button", OnAddButton)
                                                                         };
             }
@@ -175,11 +175,11 @@ namespace System.Windows.Forms{
         }
 
         private void OnAddButton(object sender, EventArgs e){
-            var host = (ComponentModel.Design.IDesignerHost) GetService(typeof (ComponentModel.Design.IDesignerHost));
-            var change = (ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (ComponentModel.Design.IComponentChangeService));
+            var host = (global::System.ComponentModel.Design.IDesignerHost) GetService(typeof (global::System.ComponentModel.Design.IDesignerHost));
+            var change = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
+                typeof (global::System.ComponentModel.Design.IComponentChangeService));
             // The transaction groups the add into one undo step in the designer.
-            ComponentModel.Design.DesignerTransaction tx = host.CreateTransaction("Add Item");
+            global::System.ComponentModel.Design.DesignerTransaction tx = host.CreateTransaction("Add Item");
             var button = (ToolStripButton) host.CreateComponent(typeof (ToolStripButton));
             // Changing and Changed notifications around the edit let the designer record and
             // serialize it.
@@ -189,10 +189,10 @@ namespace System.Windows.Forms{
             tx.Commit();
         }
 
-        private void OnComponentRemoving(object sender, ComponentModel.Design.ComponentEventArgs e){
-            var change = (ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (ComponentModel.Design.IComponentChangeService));
-            var host = (ComponentModel.Design.IDesignerHost) GetService(typeof (ComponentModel.Design.IDesignerHost));
+        private void OnComponentRemoving(object sender, global::System.ComponentModel.Design.ComponentEventArgs e){
+            var change = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
+                typeof (global::System.ComponentModel.Design.IComponentChangeService));
+            var host = (global::System.ComponentModel.Design.IDesignerHost) GetService(typeof (global::System.ComponentModel.Design.IDesignerHost));
             if (e.Component is ToolStripButton){
                 var button = (ToolStripButton) e.Component;
                 // Only buttons belonging to this menu are removed from its strip.
@@ -229,10 +229,10 @@ namespace System.Windows.Forms{
         }
 
         protected override void Dispose(bool disposing){
-            var selectionService = (ComponentModel.Design.ISelectionService) GetService(
-                typeof (ComponentModel.Design.ISelectionService));
-            var componentChangeService = (ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (ComponentModel.Design.IComponentChangeService));
+            var selectionService = (global::System.ComponentModel.Design.ISelectionService) GetService(
+                typeof (global::System.ComponentModel.Design.ISelectionService));
+            var componentChangeService = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
+                typeof (global::System.ComponentModel.Design.IComponentChangeService));
             selectionService.SelectionChanged -= OnSelectionChanged;
             componentChangeService.ComponentRemoving -= OnComponentRemoving;
             base.Dispose(disposing);
