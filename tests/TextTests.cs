@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using SMath.Manager;
+using WriterManager;
+using Xunit;
+
+namespace PieChartRegion.Tests
+{
+    /// <summary>The rich-text engine as a chart label uses it: keys and commands as the host sends them.</summary>
+    public class TextTests
+    {
+        static TextTests() { GlobalEnvironment.Init(); }
+
+        static WriterArea Area(string html = null)
+        {
+            var area = new WriterArea(new SessionProfile());
+            if (html != null) area.SetWriterData("<span style=\"font-family: 'Arial'; font-size: 10pt\"><div>" + html + "</div></span>");
+            return area;
+        }
+
+        static void Type(WriterArea area, string text)
+        {
+            foreach (char c in text) area.OnCommandSend(c.ToString());
+        }
+
+        [Fact]
+        public void TypingBackspaceAndDeleteChangeTheText()
+        {
+            var area = Area();
+            area.Focused = true;
+            Type(area, "Pie chart");
+            area.OnCommandSend("\b");
+            Assert.Equal("Pie char", area.PlainText);
+            area.OnCommandSend("HOME");
+            area.OnCommandSend("DELETE");
+            Assert.Equal("ie char", area.PlainText);
+        }
+
+        [Fact]
+        public void CtrlBMakesTheSelectionBoldAndTheHtmlKeepsIt()
+        {
+            var area = Area();
+            area.Focused = true;
+            Type(area, "bold");
+            area.SelectAll();
+            Keyboard.With(Keys.Control, () => area.OnKeyDown(new KeyEventOptions(66)));
+            string html = area.ToHTML();
+            Assert.Contains("<strong>bold</strong>", html);
+            var copy = Area();
+            copy.SetWriterData(html);
+            Assert.Equal(html, copy.ToHTML());
+            Assert.Equal("bold", copy.PlainText);
+        }
+
+        [Fact]
+        public void DateFieldShowsTodayAfterUpdate()
+        {
+            var area = Area(@"<span class=""object-field"" data-category=""Date/Time"" data-type=""date"" data-format=""yyyy-MM-dd"">#</span>");
+            area.UpdateFields();
+            Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), area.PlainText);
+        }
+
+        [Fact]
+        public void XmlRoundTripRestoresFormattedText()
+        {
+            var area = Area("<strong>Title</strong> and <em>more</em>");
+            var sw = new StringWriter();
+            using (var w = XmlWriter.Create(sw)) { w.WriteStartElement("text"); area.ToXml(w, new FileParsingContext()); w.WriteEndElement(); }
+            var back = Area();
+            using (var r = XmlReader.Create(new StringReader(sw.ToString()))) { r.MoveToContent(); back.FromXml(r, new FileParsingContext()); }
+            Assert.Equal(area.ToHTML(), back.ToHTML());
+            Assert.Equal("Title and more", back.PlainText);
+        }
+
+        [Fact]
+        public void MathObjectCopiesAsMathMLWithTheDivisionInsideTheSum()
+        {
+            var area = Area(@"<img src=""#"" alt=""a+b/2"" data-style=""font-family: 'Arial'; font-size: 10pt; color: #000000; background-color: Transparent"">");
+            var click = new MouseEventOptions(new System.Drawing.PointF(8, 6), MouseButtons.Left, 1, 0);
+            area.OnMouseDown(click);
+            area.OnMouseUp(click);
+            Assert.True(area.IsMathSelected());
+            Assert.True(area.Copy(new ClipboardManager()));
+            var stream = (MemoryStream)Clipboard.GetDataObject().GetData("MathML");
+            string mathml = Encoding.Unicode.GetString(stream.ToArray());
+            int plus = mathml.IndexOf("<mo>+</mo>"), frac = mathml.IndexOf("<mfrac>");
+            Assert.True(plus > 0 && frac > plus, mathml);
+            Assert.Contains("<mi>b</mi>", mathml.Substring(frac));
+        }
+
+        [Fact]
+        public void StatisticsCountWordsAndSentences()
+        {
+            var area = Area("One two three. Four five! Six?");
+            using (var form = new FormStatistics(area))
+            {
+                System.Func<string, string> box = name => ((TextBox)typeof(FormStatistics).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text;
+                Assert.Equal("3", box("textBox103"));
+                Assert.Equal("6", box("textBox104"));
+            }
+        }
+
+        [Fact]
+        public void SettingsFilesAreCreatedWithDefaultsAndAWrongPowerModeValueStaysOff()
+        {
+            var env = typeof(GlobalEnvironment);
+            string settings = (string)env.GetField("SettingsFile", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
+            string styles = (string)env.GetField("StylesFile", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
+            File.Delete(settings);
+            File.Delete(styles);
+            GlobalEnvironment.Init();
+            Assert.True(File.Exists(settings) && File.Exists(styles));
+            string xml = File.ReadAllText(settings).Replace("<spellcheck", "<develop respect-my-authoritah=\"guess\" /><spellcheck");
+            File.WriteAllText(settings, xml);
+            GlobalEnvironment.Init();
+            Assert.False((bool)env.GetField("PowerModeEnabled", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+        }
+    }
+}
