@@ -290,7 +290,7 @@ namespace PieChartRegion
                     using (Brush backgroundBrush = new SolidBrush(backColor))
                         g.FillEllipse(backgroundBrush, positionXX, positionYY, l, l);
 
-                    if (_SliceLabelSettings.BorderColorType != DataLabelsSettings.BorderColorTypes.Transparent && _SliceLabelSettings.BorderSize > 0)
+                    if (_SliceLabelSettings.BorderColorType != DataLabelsSettings.BorderColorTypes.None && _SliceLabelSettings.BorderSize > 0)
                         using (Pen borderPen = new Pen(ChartThemes.Darken(borderColor, 30), _SliceLabelSettings.BorderSize))
                         {
                             g.DrawEllipse(borderPen, positionXX, positionYY, l, l);
@@ -390,7 +390,7 @@ namespace PieChartRegion
                     using (Brush backgroundBrush = new SolidBrush(backColor))
                         g.FillRectangle(backgroundBrush, positionX, positionY, labelWidth, labelHeight);
 
-                    if (_SliceLabelSettings.BorderColorType != DataLabelsSettings.BorderColorTypes.Transparent && _SliceLabelSettings.BorderSize > 0)
+                    if (_SliceLabelSettings.BorderColorType != DataLabelsSettings.BorderColorTypes.None && _SliceLabelSettings.BorderSize > 0)
                         using (Pen borderPen = new Pen(borderColor, _SliceLabelSettings.BorderSize))
                             g.DrawRectangle(borderPen, positionX, positionY, labelWidth - 1, labelHeight - 1);
 
@@ -444,7 +444,7 @@ namespace PieChartRegion
             // The skip conditions match PaintLabels, so a slice's leader line appears only when
             // its label is painted. Transparent colour and zero thickness also suppress the line.
             if (pieCanvas.PieSeries.Count == 0 ||
-                _SliceLabelSettings.LeaderLinesColorType == DataLabelsSettings.BorderColorTypes.Transparent ||
+                _SliceLabelSettings.LeaderLinesColorType == DataLabelsSettings.BorderColorTypes.None ||
                 _SliceLabelSettings.LeaderLinesThickness == 0 ||
                 (_SliceLabelSettings.ThresholdOnPercents && _SliceLabelSettings.Threshold > 0 && series.PieSlices[index].Percent <= _SliceLabelSettings.Threshold) ||
                 (!_SliceLabelSettings.ThresholdOnPercents && _SliceLabelSettings.Threshold > 0 && series.PieSlices[index].Value <= _SliceLabelSettings.Threshold) ||

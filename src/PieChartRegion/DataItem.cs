@@ -7,7 +7,7 @@ namespace PieChartRegion
     /// One slice of the chart: its value and share, its angles and colours set after construction,
     /// and the drawing geometry. It owns the GraphicsPath objects in SlicePaths.
     /// </summary>
-    public class PieSlice : IDisposable
+    public class DataItem : IDisposable
     {
         public float Orientation2D;   // rotation of the whole chart in the chart's plane (0, 360)
         public int Thickness;
@@ -22,11 +22,11 @@ namespace PieChartRegion
         public RectangleF ShadowHoleBox;
         public SlicePaths[] SlicePaths;
 
-        public DataEntry Parent { get; private set; }
+        public DataEntry Entry { get; private set; }
         public double Value { get; private set; }
         public double Percent { get; private set; }
         public Color BaseColor { get; private set; }
-        public Color FacesColor { get; private set; }
+        public Color FillColor { get; private set; }
         public Color EdgesColor { get; private set; }
         public bool Hidden { get; private set; }
 
@@ -35,12 +35,12 @@ namespace PieChartRegion
         public float EndAngle { get; private set; }     // in the chart's plane: (0, 360)
         public float SweepAngle { get; private set; }   // in the chart's plane: (0, 360)
 
-        public PieSlice(double sliceValue, double slicePercent, DataEntry parent)
+        public DataItem(double sliceValue, double slicePercent, DataEntry parent)
         {
             this.Value = sliceValue;
             // Percent is stored as given, without checking its range or that it matches Value.
             this.Percent = slicePercent;
-            this.Parent = parent;
+            this.Entry = parent;
         }
 
         public void SetAngles(float startAngle, float endAngle, float sweepAngle, float orientationAngle)
@@ -54,7 +54,7 @@ namespace PieChartRegion
         public void SetColors(Color baseColor, Color facesColor, Color edgesColor)
         {
             this.BaseColor = baseColor;
-            this.FacesColor = facesColor;
+            this.FillColor = facesColor;
             this.EdgesColor = edgesColor;
             // A transparent base colour is the only thing that hides a slice. The comparison is
             // Color equality, so an ARGB colour built with alpha 0 does not count as
