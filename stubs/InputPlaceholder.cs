@@ -31,7 +31,7 @@ namespace SMath.Controls
         public event EventHandler Evaluated;
 
         /// <summary>Width the text needs.</summary>
-        public int TextWidth { get { return Measure(text) + 8; } }
+        public int TextWidth { get { return Measure(text) + 12; } }
 
         void Evaluate()
         {

@@ -642,6 +642,8 @@ namespace PieChartRegion
                         txtX = symX + symbolPaddedWidth;
                     }
 
+					while(Parent.PieSeries.Count == 1 && Parent.PieSeries[0].PieSlices[dataItemIdx].Entry != null &&
+						Parent.PieSeries[0].PieSlices[dataItemIdx].Entry.UserColor == Color.Transparent) dataItemIdx++; // no item for it (Init)
 					DrawSymbol(e, dataItemIdx, symX, symBaseY);
 
 					if(Parent.PieSeries.Count == 1 && Parent.DataThreshold > 0 && i == _WriterAreas.Length - 1 &&
@@ -693,6 +695,8 @@ namespace PieChartRegion
 					else
 						symBaseY += symbolPaddedHeight + Padding;
 
+					while(Parent.PieSeries.Count == 1 && Parent.PieSeries[0].PieSlices[dataItemIdx].Entry != null &&
+						Parent.PieSeries[0].PieSlices[dataItemIdx].Entry.UserColor == Color.Transparent) dataItemIdx++; // no item for it (Init)
 					DrawSymbol(e, dataItemIdx, symX, symBaseY);
 
 					if(Parent.PieSeries.Count == 1 && Parent.DataThreshold > 0 && i == _WriterAreas.Length - 1 &&

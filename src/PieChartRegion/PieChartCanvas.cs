@@ -14,7 +14,7 @@ namespace PieChartRegion
     /// Everything is laid out in canvas-local coordinates; OnPaint moves the origin to
     /// e.ClipRectangle.Location.
     /// </summary>
-    public class PieChartCanvas : RegionBase
+    public partial class PieChartCanvas : RegionBase
     {
         /// <summary>
         /// Body of a 3-D chart with several series. Names are saved, so renaming one breaks files.
@@ -568,7 +568,12 @@ namespace PieChartRegion
                 }
             }
 
-            int pad = (int)Math.Ceiling(Math.Max(0, this.PiePaddingRatio) * this.PieDiameter) + this.EdgeThickness;
+            // Slices moved out of the pie (RadialOffset, ThresholdSliceOffset) take room too.
+            float offset = 0;
+            foreach (DataSeries series in this.PieSeries)
+                foreach (DataItem slice in series.PieSlices)
+                    offset = Math.Max(offset, slice.Entry == null ? this.ThresholdSliceOffset : slice.Entry.RadialOffset);
+            int pad = (int)Math.Ceiling((Math.Max(0, this.PiePaddingRatio) + offset / 2) * this.PieDiameter) + this.EdgeThickness;
             int blockWidth = 2 * (side + pad) + this.PieDiameter;
             int blockHeight = above + 2 * pad + this.PiePerspectiveDepth + this.PiePerspectiveTickness + this.ShadowDepth + below;
 
@@ -623,6 +628,7 @@ namespace PieChartRegion
                     this.ChartFooter.OnPaint(local);
                 if (this.ChartLegend.Visible)
                     this.ChartLegend.OnPaint(local);
+                PaintInteraction(local);
                 PaintInfo(g, bounds);
             }
             finally

@@ -154,26 +154,31 @@ namespace PieChartRegion
         {
             int columns = m.GetLength(1);
             if (columns > 3)
-                throw new FormatException(where + string.Format("a row has {0} cells; a row is [value], [tag, value] or [tag, value, colour].", columns));
+                throw Fail(where, string.Format("a row has {0} cells; a row is [value], [tag, value] or [tag, value, colour].", columns));
             double sum = 0;
             for (int r = 0; r < m.GetLength(0); r++)
             {
                 object cell = m[r, columns == 1 ? 0 : 1];
                 if (!(cell is double))
-                    throw new FormatException(where + string.Format("the value in row {0} is not a number.", r + 1));
+                    throw Fail(where, string.Format("the value in row {0} is not a number.", r + 1));
                 double value = (double)cell;
                 if (value < 0)
-                    throw new FormatException(where + string.Format("the value in row {0} is negative.", r + 1));
+                    throw Fail(where, string.Format("the value in row {0} is negative.", r + 1));
                 Color color = Color.Empty;
-                if (columns == 3)
+                if (columns == 3 && !"".Equals(m[r, 2])) // "" keeps the theme colour
                     try { color = Tools.ColorFromHtml((string)m[r, 2]); }
-                    catch { throw new FormatException(where + string.Format("the colour in row {0} is not a colour name, #RRGGBB or #AARRGGBB.", r + 1)); }
+                    catch { throw Fail(where, string.Format("the colour in row {0} is not a colour name, #RRGGBB or #AARRGGBB.", r + 1)); }
                 series.AddEntry(columns == 1 ? (r + 1).ToString(Inv) : Text(m[r, 0]), value, color);
                 sum += value;
             }
             if (sum <= 0)
-                throw new FormatException(where + "the values add up to zero.");
+                throw Fail(where, "the values add up to zero.");
             return series;
+        }
+
+        static FormatException Fail(string where, string message)
+        {
+            return new FormatException(where.Length > 0 ? where + message : char.ToUpperInvariant(message[0]) + message.Substring(1));
         }
 
         static string Text(object cell)
@@ -240,7 +245,7 @@ namespace PieChartRegion
                 canvas.OnPaint(new PaintEventOptions(g, new Rectangle(at, size)));
                 return;
             }
-            var box = new Rectangle(at.X, at.Y, size.Width - 1, size.Height - 1);
+            var box = new Rectangle(at.X, at.Y, Math.Max(size.Width, input.Size.Width) - 1, size.Height - 1);
             g.FillRectangle(Brushes.White, box);
             g.DrawRectangle(Pens.LightGray, box);
             using (var font = new Font(FontFamily.GenericSansSerif, 9f))

@@ -90,6 +90,7 @@ namespace PieChartRegion.Settings
             // Showing or hiding the label changes the chart's layout, so sizes are recalculated
             // and not just repainted.
             RegionPreview.Parent.UpdateSizes(false);
+            ((RegionBase)RegionPreview.Parent).Invalidate();
         }
 
         void ComboBoxPositionSelectedIndexChanged(object sender, EventArgs e)

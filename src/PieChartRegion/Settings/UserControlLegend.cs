@@ -108,8 +108,8 @@ namespace PieChartRegion.Settings
             this.numericUpDownExSplit.Value = legend.SplitEvery;
             // The limit is the series count when there are several series, otherwise the slice
             // count of the only series. For example, 3 series gives 3, and 1 series with 5 slices
-            // gives 5. At least one series must exist.
-            this.numericUpDownExSplit.Maximum = this.RegionPreview.Parent.PieSeries.Count > 1 ? this.RegionPreview.Parent.PieSeries.Count : this.RegionPreview.Parent.PieSeries[0].PieSlices.Count;
+            // gives 5. A chart without series gives 0.
+            this.numericUpDownExSplit.Maximum = this.RegionPreview.Parent.PieSeries.Count != 1 ? this.RegionPreview.Parent.PieSeries.Count : this.RegionPreview.Parent.PieSeries[0].PieSlices.Count;
         }
 
 
@@ -139,6 +139,7 @@ namespace PieChartRegion.Settings
 
             this.RegionPreview.Visible = checkBoxShow.Checked;
             this.RegionPreview.Parent.UpdateSizes(false);
+            this.RegionPreview.Parent.Invalidate();
         }
 
 

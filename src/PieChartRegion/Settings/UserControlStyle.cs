@@ -55,9 +55,10 @@ namespace PieChartRegion.Settings
             //correct position of others controls
             for (int i = 0; i < groupBox1.Controls.Count; i++)
             {
-                // Only controls lying below the theme panel are moved; the theme row and the
-                // labels above it stay where they are.
-                if (groupBox1.Controls[i].Location.Y > panelTheme.Location.Y)
+                // Only controls lying below the theme row are moved (not the panel itself); the
+                // theme row stays where it is. Comparing with the panel's top instead fails when
+                // scaling leaves the fill type row at or above it.
+                if (groupBox1.Controls[i] != panelTheme && groupBox1.Controls[i].Location.Y > comboBoxTheme.Bottom)
                     groupBox1.Controls[i].Location = new Point(
                         groupBox1.Controls[i].Location.X, groupBox1.Controls[i].Location.Y + dy);
             }

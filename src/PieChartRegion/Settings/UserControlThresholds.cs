@@ -138,13 +138,13 @@ namespace PieChartRegion.Settings
         }
 
         /// <summary>
-        /// For example, 250 becomes 2.5. Up to 1000 is allowed. Only the paths are regenerated,
-        /// because the offset does not change the grouping or the colours.
+        /// For example, 250 becomes 2.5. Up to 1000 is allowed. The grouping and the colours stay;
+        /// the layout is redone, since the chart makes room for the moved slice.
         /// </summary>
         void NumericUpDownExOffsetValueChanged(object sender, EventArgs e)
         {
             this.RegionPreview.ThresholdSliceOffset = (float)(this.numericUpDownExOffset.Value / 100);
-            this.RegionPreview.GenerateSlicePaths();
+            this.RegionPreview.UpdateSizes(false); // room for the moved slice, then its paths
             this.RegionPreview.Invalidate();
         }
 
