@@ -213,5 +213,20 @@ namespace PieChartRegion.Tests
             Assert.Equal("Slice offset", Info(c));
             Assert.Equal(new[] { "RadialOffset" }, steps);
         }
+        [Fact]
+        public void ResizingByTheCornerFitsThePieAndDrawsPlaceholdersWhileItLasts()
+        {
+            var r = Region();
+            var c = r.GetCanvas();
+            int diameter = c.PieDiameter;
+            Size target = new Size(r.Size.Width + 80, r.Size.Height + 80);
+            r.Size = target; // the host's corner drag
+            Assert.True(c.PerfEnhanceOnResize);
+            Assert.True(c.PieDiameter > diameter + 40);
+            Assert.InRange(r.Size.Height, target.Height - 10, target.Height + 10);
+            System.Threading.Thread.Sleep(600);
+            Paint(r);
+            Assert.False(c.PerfEnhanceOnResize);
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace PieChartRegion
     /// focused title or subtitle edits it too. While a text is edited, mouse, keys, commands, Copy
     /// and Paste go to it; a click elsewhere or losing the focus ends the editing and rebuilds the
     /// legend and labels from the templates. Dragging the legend, title or subtitle moves it to
-    /// another position; dragging a slice moves it out of the pie; Ctrl+drag rotates the pie.
+    /// another position; dragging a slice moves it out of the pie; Ctrl+drag anywhere rotates the pie.
     /// Wheel: rotate; Ctrl+wheel: tilt; Shift+wheel: hole; wheel over the legend: wrap it.</para>
     /// <para>Keys, with the chart focused and nothing edited: Left/Right rotate, Up/Down tilt,
     /// Ctrl+Up/Down thickness, PageUp/PageDown central angle, +/- hole (with several series the
@@ -253,16 +253,17 @@ namespace PieChartRegion
             this._MouseDownAt = p;
             this._DragElement = element == this.ChartLegend || element is ChartLabel ? element : null;
             this._DragSlice = null;
-            if (this._MousePressed && element == null)
+            if (this._MousePressed && Control.ModifierKeys == Keys.Control)
+            {
+                this._DragElement = null;
+                this._Rotating = true;
+                this._DragOrientation = this.PieOrientation2D;
+                this._DragAngle = AngleAt(p);
+            }
+            else if (this._MousePressed && element == null)
             {
                 DataItem slice = SliceAt(p);
-                if (Control.ModifierKeys == Keys.Control)
-                {
-                    this._Rotating = true;
-                    this._DragOrientation = this.PieOrientation2D;
-                    this._DragAngle = AngleAt(p);
-                }
-                else if (slice != null && slice.SweepAngle < 359.99f)
+                if (slice != null && slice.SweepAngle < 359.99f)
                 {
                     this._DragSlice = slice;
                     this._DragOffset = slice.Entry == null ? this.ThresholdSliceOffset : slice.Entry.RadialOffset;
@@ -456,7 +457,7 @@ namespace PieChartRegion
             bool printable = key == 32 || (key >= 48 && key <= 90) || (key >= 96 && key <= 111) || key >= 186;
             if ((this.ChartHeader.Focused || this.ChartFooter.Focused) && printable && (modifiers & Keys.Control) == 0)
                 return;
-            bool ctrl = modifiers == Keys.Control;
+            bool ctrl = (modifiers & Keys.Control) != 0; // + is Shift+= on many keyboards
             switch (key)
             {
                 case 37: case 39: Rotate(key == 39 ? 1 : -1); break;                  // Left, Right

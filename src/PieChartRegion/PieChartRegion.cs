@@ -64,6 +64,7 @@ namespace PieChartRegion
             canvas = new PieChartCanvas(SessionProfile);
             canvas.Parent = Parent;
             canvas.Invalidated += (s, e) => Invalidate();
+            canvas.LayoutChanged += (s, e) => LayOut();
             canvas.StatusChanged += (s, e) => ChangeStatus(canvas.Status);
             canvas.HistoryStepCreated += (s, e) => CreateHistoryStep(((HistoryStepEventArgs)e).Name);
             input = new InputPlaceholder(SessionProfile);
@@ -206,6 +207,14 @@ namespace PieChartRegion
         public void UpdateSizes()
         {
             canvas.UpdateSizes(false);
+            LayOut();
+        }
+
+        /// <summary>
+        /// The region around the laid-out chart.
+        /// </summary>
+        void LayOut()
+        {
             Size chart = ChartSize;
             int width = Math.Max(chart.Width, input.TextWidth);
             input.Location = new Point(0, chart.Height + Gap);
@@ -214,16 +223,16 @@ namespace PieChartRegion
         }
 
         /// <summary>
-        /// Setting it (resizing by the corner) grows or shrinks the pie by the smaller change.
+        /// Setting it (resizing by the corner) fits the pie to the new size; the chart draws
+        /// placeholders while the resizing lasts.
         /// </summary>
         public override Size Size
         {
             get { return base.Size; }
             set
             {
-                int change = Math.Min(value.Width - base.Size.Width, value.Height - base.Size.Height);
-                canvas.PieDiameter = Math.Max(40, canvas.PieDiameter + change);
-                UpdateSizes();
+                canvas.ResizeTo(new Size(value.Width, value.Height - Gap - InputHeight));
+                LayOut();
                 Invalidate();
             }
         }
