@@ -17,16 +17,12 @@ namespace PieChartRegion.Tests
     /// <summary>Working on the chart with mouse and keys, sent to the region as the host sends them.</summary>
     public class InteractionTests
     {
-        static readonly SessionProfile Profile = new SessionProfile();
-        static readonly Implementer Plugin = new Implementer();
-        static InteractionTests() { Plugin.Initialize(); GlobalEnvironment.Init(); }
+        static readonly SessionProfile Profile = RegionTests.Profile;
 
-        /// <summary>A focused region with this data typed into its input, painted once (the hit tests need a paint).</summary>
+        /// <summary>An inserted region with this data typed into its input, painted once (the hit tests need a paint).</summary>
         static PieChartRegion Region(string input = "[\"a\", 3; \"b\", 5; \"c\", 2]")
         {
-            var region = new PieChartRegion(Profile);
-            region.Focused = true;
-            foreach (char c in input) region.OnCommandSend(c.ToString());
+            var region = RegionTests.Insert(input);
             region.OnCommandSend("\r");
             Paint(region);
             return region;
@@ -107,12 +103,12 @@ namespace PieChartRegion.Tests
             Click(r, Middle(c.ChartLegend.VisibleBounds));
             Assert.True(r.ObjectsFocused);
             Assert.True(c.ChartLegend.Focused && !c.ChartHeader.Focused && !c.InnerLabels.Focused);
-            var menu = Plugin.GetContextMenuItems(new MenuContext(new RegionBase[] { r }, Profile));
+            var menu = RegionTests.Menu(r);
             Assert.Equal(new[] { "Settings..." }, menu.Select(m => m.Text));
 
             Click(r, Empty(c));
             Assert.False(r.ObjectsFocused);
-            Assert.Equal(3, Plugin.GetContextMenuItems(new MenuContext(new RegionBase[] { r }, Profile)).Length); // Export, -, Settings...
+            Assert.Equal(3, RegionTests.Menu(r).Length); // Export, -, Settings...
         }
 
         [Fact]

@@ -15,12 +15,12 @@ namespace PieChartRegion.Tests
     /// <summary>The region through Implementer, as the host calls it.</summary>
     public class RegionTests
     {
-        static readonly SessionProfile Profile = new SessionProfile();
-        static readonly Implementer Plugin = new Implementer();
+        internal static readonly SessionProfile Profile = new SessionProfile();
+        internal static readonly Implementer Plugin = new Implementer();
         static RegionTests() { Plugin.Initialize(); }
 
         /// <summary>Insert > Pie / doughnut, then the input typed into the new region.</summary>
-        static PieChartRegion Insert(string input = null)
+        internal static PieChartRegion Insert(string input = null)
         {
             var args = new MenuButtonArgs { SessionProfile = Profile };
             Plugin.GetMenuItems(Profile)[0].Children[0].Action(args);
@@ -30,7 +30,7 @@ namespace PieChartRegion.Tests
             return region;
         }
 
-        static MenuButton[] Menu(RegionBase r) { return Plugin.GetContextMenuItems(new MenuContext(new[] { r }, Profile)); }
+        internal static MenuButton[] Menu(RegionBase r) { return Plugin.GetContextMenuItems(new MenuContext(new[] { r }, Profile)); }
 
         static string Click(MenuButton item, RegionBase r, string path = null)
         {
