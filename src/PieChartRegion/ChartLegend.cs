@@ -642,8 +642,7 @@ namespace PieChartRegion
                         txtX = symX + symbolPaddedWidth;
                     }
 
-					while(Parent.PieSeries.Count == 1 && Parent.PieSeries[0].PieSlices[dataItemIdx].Entry != null &&
-						Parent.PieSeries[0].PieSlices[dataItemIdx].Entry.UserColor == Color.Transparent) dataItemIdx++; // no item for it (Init)
+					dataItemIdx = ShownSlice(dataItemIdx);
 					DrawSymbol(e, dataItemIdx, symX, symBaseY);
 
 					if(Parent.PieSeries.Count == 1 && Parent.DataThreshold > 0 && i == _WriterAreas.Length - 1 &&
@@ -695,8 +694,7 @@ namespace PieChartRegion
 					else
 						symBaseY += symbolPaddedHeight + Padding;
 
-					while(Parent.PieSeries.Count == 1 && Parent.PieSeries[0].PieSlices[dataItemIdx].Entry != null &&
-						Parent.PieSeries[0].PieSlices[dataItemIdx].Entry.UserColor == Color.Transparent) dataItemIdx++; // no item for it (Init)
+					dataItemIdx = ShownSlice(dataItemIdx);
 					DrawSymbol(e, dataItemIdx, symX, symBaseY);
 
 					if(Parent.PieSeries.Count == 1 && Parent.DataThreshold > 0 && i == _WriterAreas.Length - 1 &&
@@ -805,6 +803,14 @@ namespace PieChartRegion
 		#endregion Methods
 
 		#region Drawing methods
+
+		/// <summary>The first slice from index on that has a legend item: Init gives hidden (Transparent) slices none.</summary>
+		private int ShownSlice(int index)
+		{
+			while(Parent.PieSeries.Count == 1 && Parent.PieSeries[0].PieSlices[index].Entry != null &&
+				Parent.PieSeries[0].PieSlices[index].Entry.UserColor == Color.Transparent) index++;
+			return index;
+		}
 
         /// <summary>	Draw symbol. </summary>
         ///
