@@ -340,6 +340,40 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void TheRegionTakesTheChartsNewSizeFromThePages()
+        {
+            var region = RegionTests.Insert("[\"tea\", 5; \"coffee\", 7; \"juice\", 3; \"water\", 9; \"milk\", 1]");
+            var c = region.GetCanvas();
+            int below = region.Size.Height - c.Size.Height, high = c.Size.Height;
+            using (var form = Open(c))
+            {
+                Ctl<ComboBox>(Page(form, 3), "comboBoxPosition").SelectedIndex = 6;
+                Ctl<NumericUpDown>(Page(form, 3), "numericUpDownExSplit").Value = 2;
+            }
+            Assert.True(c.Size.Height > high, "the legend under the pie");
+            Assert.Equal(below, region.Size.Height - c.Size.Height); // the input stays under the chart
+            Assert.True(region.Size.Width >= c.Size.Width);
+        }
+
+        [Fact]
+        public void DigitsTypedIntoASpinnerWithAUnitStayInOrder()
+        {
+            var c = Chart.Make(new double[] { 50, 30, 20 });
+            c.ChartLegend.Visible = true; // the page's controls are enabled
+            using (var form = Open(c))
+            {
+                var margin = Ctl<NumericUpDown>(Page(form, 3), "numericUpDownExMargin");
+                margin.Focus();
+                var box = (TextBoxBase)margin.ActiveControl;
+                box.SelectAll();
+                box.SelectedText = "4";
+                box.SelectedText = "5";
+                Assert.Equal(45, margin.Value);
+                Assert.Equal("45 px", margin.Text);
+            }
+        }
+
+        [Fact]
         public void CancelAppliesTheStepTakenBeforeTheDialogAndRestoresTheChart()
         {
             var region = new PieChartRegion(new SessionProfile());
@@ -360,6 +394,7 @@ namespace PieChartRegion.Tests
                     Ctl<ComboBox>(Page(form, 0), "comboBoxTheme").SelectedItem = ChartThemes.Themes.Find(t => t.Name == "Color wheel");
                     Ctl<NumericUpDown>(Page(form, 1), "numericUpDownExThresholdData").Value = 20;
                     Ctl<ComboBox>(Page(form, 3), "comboBoxPosition").SelectedIndex = 5;
+                    Ctl<CheckBox>(Page(form, 3), "checkBoxShow").Checked = false;
                     Ctl<NumericUpDown>(Page(form, 4), "numericUpDownExMargin").Value = 20;
                     Ctl<NumericUpDown>(Page(form, 6), "numericUpDownExLocation").Value = 90;
                     Ctl<Button>(form, "buttonCancel").PerformClick();

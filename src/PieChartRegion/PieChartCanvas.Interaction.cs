@@ -155,7 +155,6 @@ namespace PieChartRegion
             this._TextMouse = false;
             area.Focused = false;
             UpdateSizes(false);
-            OnLayoutChanged();
             CreateHistoryStep("Text");
             Invalidate();
         }
@@ -168,10 +167,7 @@ namespace PieChartRegion
         {
             if ((e.PropertyName == "Size" || e.PropertyName == "Text") && sender == this.WriterArea &&
                 this._EditedElement is ChartLabel && Thread.CurrentThread.ManagedThreadId == this._EditThread)
-            {
                 UpdateSizes(true);
-                OnLayoutChanged();
-            }
             Invalidate();
         }
 
@@ -334,13 +330,11 @@ namespace PieChartRegion
                 DropLegend();
             else if (this._DragElement is ChartLabel)
                 DropLabel((ChartLabel)this._DragElement);
-            else if (this._DragSlice != null)
+            else if (this._DragSlice != null || this._Rotating)
             {
-                Relayout(); // room for the moved slice
-                CreateHistoryStep("RadialOffset");
+                Relayout(); // room for the moved slice or the turned labels
+                CreateHistoryStep(this._Rotating ? "PieOrientation2D" : "RadialOffset");
             }
-            else if (this._Rotating)
-                CreateHistoryStep("PieOrientation2D");
             this._DragElement = null;
             this._DragSlice = null;
             this._Rotating = false;
@@ -522,7 +516,6 @@ namespace PieChartRegion
         private void Relayout()
         {
             UpdateSizes(true);
-            OnLayoutChanged();
             Invalidate();
         }
 

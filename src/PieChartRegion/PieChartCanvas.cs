@@ -528,7 +528,7 @@ namespace PieChartRegion
 
         /// <summary>
         /// Full layout: label and legend sizes, room for them and for title and subtitle, the pie's
-        /// place and the canvas size, then the slice outlines. With fast (while resizing) the label
+        /// place and the canvas size, then the slice outlines; LayoutChanged tells the region. With fast (while resizing) the label
         /// texts are not rebuilt from their templates.
         /// </summary>
         public void UpdateSizes(bool fast)
@@ -596,6 +596,7 @@ namespace PieChartRegion
             this.Size = new Size(Math.Max(1, width), Math.Max(1, header + main + footer));
 
             this.GenerateSlicePaths();
+            this.OnLayoutChanged(); // the region takes the new size
         }
 
         #endregion

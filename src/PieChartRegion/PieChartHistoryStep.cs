@@ -83,6 +83,7 @@ namespace PieChartRegion {
         WriterAreaHistoryStep ChartLegendData;
         WriterAreaHistoryStep ChartLegendSeries;
         WriterAreaHistoryStep ChartLegendThreshold;
+        bool ChartLegendVisible;
         ForeColorTypes ChartLegendTextColorType;
         Color ChartLegendTextColor;
         BackColorTypes ChartLegendBackgroundColorType;
@@ -230,6 +231,7 @@ namespace PieChartRegion {
             ChartLegendData = canvas.ChartLegend.DataWriterArea.GetHistoryStep();
             ChartLegendSeries = canvas.ChartLegend.SeriesWriterArea.GetHistoryStep();
             ChartLegendThreshold = canvas.ChartLegend.ThresholdWriterArea.GetHistoryStep();
+            ChartLegendVisible = canvas.ChartLegend.Visible;
 
             ChartLegendTextColorType = canvas.ChartLegend.TextColorType;
             ChartLegendTextColor = canvas.ChartLegend.TextColor;
@@ -385,6 +387,7 @@ namespace PieChartRegion {
             canvas.ChartLegend.Padding = ChartLegendPadding;
             canvas.ChartLegend.SplitEvery = ChartLegendSplitEvery;
             canvas.ChartLegend.Position = ChartLegendPosition;
+            canvas.ChartLegend.Visible = ChartLegendVisible;
             // When the canvas's active writer area is the legend's data area, the step is applied
             // through canvas.WriterArea; otherwise it goes straight to the legend's own area.
             // Every text area below follows the same pattern.
@@ -572,6 +575,7 @@ namespace PieChartRegion {
                 !object.Equals(ChartLegendData, griObj.ChartLegendData) ||
                 !object.Equals(ChartLegendSeries, griObj.ChartLegendSeries) ||
                 !object.Equals(ChartLegendThreshold, griObj.ChartLegendThreshold) ||
+                ChartLegendVisible != griObj.ChartLegendVisible ||
                 ChartLegendTextColorType != griObj.ChartLegendTextColorType ||
                 ChartLegendTextColor != griObj.ChartLegendTextColor ||
                 ChartLegendBackgroundColorType != griObj.ChartLegendBackgroundColorType ||

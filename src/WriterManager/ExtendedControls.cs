@@ -81,6 +81,10 @@ namespace WriterManager
         protected override void OnTextChanged(EventArgs e)
         {
             decimal tmpValue;
+            // The box typed in, while focused: its caret stays where the typing left it when
+            // UpdateEditText rewrites the text with the unit.
+            TextBoxBase box = this.ActiveControl as TextBoxBase;
+            int caret = box == null ? 0 : box.SelectionStart;
 
             // Pulls the first number out of the displayed text so a unit suffix does not block
             // parsing; with unit "mm", "12.5 mm" yields 12.5. Text with no digits leaves Value
@@ -92,6 +96,7 @@ namespace WriterManager
                 if (tmpValue < this.Minimum) tmpValue = this.Minimum;
 
                 this.Value = tmpValue;
+                if (box != null) box.SelectionStart = caret;
             }
 
             base.OnTextChanged(e);
