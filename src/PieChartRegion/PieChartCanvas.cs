@@ -528,8 +528,8 @@ namespace PieChartRegion
 
         /// <summary>
         /// Full layout: label and legend sizes, room for them and for title and subtitle, the pie's
-        /// place and the canvas size, then the slice outlines; LayoutChanged tells the region. With fast (while resizing) the label
-        /// texts are not rebuilt from their templates.
+        /// place and the canvas size, then the slice outlines; LayoutChanged tells the region. With
+        /// fast (while resizing) the label texts are not rebuilt from their templates.
         /// </summary>
         public void UpdateSizes(bool fast)
         {
