@@ -122,6 +122,12 @@ namespace PieChartRegion.Tests
             foreach (char ch in "Sales") r.OnCommandSend(ch.ToString());
             Assert.Same(c.ChartHeader.WriterArea, r.WriterArea);
             Assert.Equal("Sales", c.ChartHeader.WriterArea.PlainText);
+            var shifted = new KeyEventOptions(68); // Shift+D: its key press types a capital
+            Keyboard.With(Keys.Shift, () => r.OnKeyDown(shifted));
+            Assert.False(shifted.Handled);
+            var bold = new KeyEventOptions(66); // Ctrl+B types nothing
+            Keyboard.With(Keys.Control, () => r.OnKeyDown(bold));
+            Assert.True(bold.Handled);
             Assert.Contains("Sales</", Xml(r));
 
             Click(r, Empty(c)); // ends the editing

@@ -235,7 +235,7 @@ namespace PieChartRegion.Tests
                 int square = symbol();
                 Assert.True(square > circle, "a square covers more than its circle");
                 Live(c, () => Ctl<NumericUpDown>(page, "numericUpDownExSymbol").Value = 20);
-                Assert.InRange(symbol(), 3 * square, 5 * square);
+                Assert.InRange(symbol(), 3 * square, 6 * square); // about 18² red pixels against 8²
 
                 int rowWidth = c.ChartLegend.Width, rowHeight = c.ChartLegend.Height;
                 Live(c, () => Ctl<NumericUpDown>(page, "numericUpDownExSplit").Value = 1);

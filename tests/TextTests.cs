@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -54,6 +56,47 @@ namespace PieChartRegion.Tests
             copy.SetWriterData(html);
             Assert.Equal(html, copy.ToHTML());
             Assert.Equal("bold", copy.PlainText);
+        }
+
+        /// <summary>The rows and the columns that a text paints dark.</summary>
+        static Tuple<int[], int[]> Ink(string html)
+        {
+            var area = Area(html);
+            using (var bmp = new Bitmap(area.Size.Width + 20, area.Size.Height + 20))
+            {
+                using (var g = Graphics.FromImage(bmp))
+                    area.OnPaint(new PaintEventOptions(g, new Rectangle(10, 10, bmp.Width, bmp.Height)));
+                Func<int, int, bool> dark = (x, y) => bmp.GetPixel(x, y).A > 128;
+                return Tuple.Create(Enumerable.Range(0, bmp.Height).Where(y => Enumerable.Range(0, bmp.Width).Any(x => dark(x, y))).ToArray(),
+                    Enumerable.Range(0, bmp.Width).Where(x => Enumerable.Range(0, bmp.Height).Any(y => dark(x, y))).ToArray());
+            }
+        }
+
+        [Fact]
+        public void LettersStandApartAndTheUnderlineLiesUnderThem()
+        {
+            var plain = Ink("HH");
+            int[] columns = plain.Item2;
+            Assert.True(columns.Length < columns.Last() - columns.First() + 1, "a blank column between the letters");
+            Assert.True(Ink("<span style=\"text-decoration: underline\">HH</span>").Item1.Last() > plain.Item1.Last(), "the line under the letters");
+        }
+
+        [Fact]
+        public void ToolbarsColourDropDownShowsAllItsRows()
+        {
+            var area = Area("colour");
+            area.Focused = true;
+            using (var toolbar = new FormToolbar(area))
+            {
+                toolbar.Show();
+                var button = (ToolStripSplitButton)typeof(FormToolbar).GetField("toolStripSplitButtonFontColor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(toolbar);
+                button.ShowDropDown();
+                Application.DoEvents();
+                ToolStripItem more = button.DropDown.Items[button.DropDown.Items.Count - 1];
+                Assert.Equal("More colors...", more.Text);
+                Assert.True(more.Bounds.Bottom <= button.DropDown.Height, "the last row is within the shown drop-down");
+                button.DropDown.Close();
+            }
         }
 
         [Fact]

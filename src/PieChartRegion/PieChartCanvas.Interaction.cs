@@ -440,12 +440,16 @@ namespace PieChartRegion
 
         public override void OnKeyDown(KeyEventOptions e)
         {
+            Keys modifiers = Control.ModifierKeys;
             if (this.WriterArea != null)
             {
                 this.WriterArea.OnKeyDown(e);
+                // It marks every key with a modifier handled; with Shift alone the key still types
+                // a character (OnCommandSend).
+                if (modifiers == Keys.Shift)
+                    e.Handled = false;
                 return;
             }
-            Keys modifiers = Control.ModifierKeys;
             int key = e.KeyCode;
             // Keys that type text belong to a focused title or subtitle (OnCommandSend).
             bool printable = key == 32 || (key >= 48 && key <= 90) || (key >= 96 && key <= 111) || key >= 186;

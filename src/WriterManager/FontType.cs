@@ -118,6 +118,34 @@ namespace WriterManager
                         }
                     }
 
+                    // libgdiplus draws no underline with some fonts and sizes: the line of
+                    // underscores, drawn the same way, stands in for it.
+                    if (underlineLocation == -1)
+                    {
+                        g.Clear(Color.Transparent);
+                        g.DrawString("____________", new Font(Font, underlineStyle), Brushes.Red,
+                            0.0f - 2 * Font.Height, 0.0f, StringFormat.GenericTypographic);
+                        for (int h = 0; h < image.Height; h++)
+                        {
+                            if (image.GetPixel(0, h).A > 0)
+                            {
+                                underlineTickness++;
+                                if (underlineLocation == -1)
+                                    underlineLocation = h;
+                            }
+                        }
+                    }
+
+                    // The padding the graphics adds before a measured string, which
+                    // MeasureGlyphSize takes off each glyph: a sixth of an em with Windows' GDI+,
+                    // none with libgdiplus.
+                    using (StringFormat format = new StringFormat())
+                    {
+                        format.SetMeasurableCharacterRanges(new[] { new CharacterRange(0, 1) });
+                        RectangleF bounds = g.MeasureCharacterRanges("#", Font, new RectangleF(0, 0, 1000, 1000), format)[0].GetBounds(g);
+                        WidthCorrection = (int)System.Math.Round(bounds.Left);
+                    }
+
                     // Location is the middle of the line; e.g. top at row 14 with thickness 3
                     // gives 14 + 1 = 15. If no pixel was found the result is -1.
                     UnderlineLocation = underlineLocation + underlineTickness / 2;
@@ -126,10 +154,6 @@ namespace WriterManager
                     StrikeoutTickness = strikeoutTickness;
                 }
             }
-
-            // A sixth of the font size in pixels; e.g. 12 units gives 2 * 96 / 72 ≈ 2.67, rounded
-            // to 3.
-            WidthCorrection = (int)System.Math.Round(Font.Size / 6 * 96.0f / 72.0f);
         }
 
         public FontMetrics Clone()

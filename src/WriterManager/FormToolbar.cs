@@ -332,9 +332,10 @@ namespace WriterManager
             tssSeparator.Size = new Size(width - 8, 1);
             tssSeparator.Margin = new Padding(1, 4, 0, 3);
 
+            // Fills only the separator: Mono paints each item clipped to the whole drop-down.
             tssSeparator.Paint += delegate(object sender, PaintEventArgs e)
             {
-                e.Graphics.Clear(SystemColors.ControlDark);
+                e.Graphics.FillRectangle(SystemBrushes.ControlDark, new Rectangle(Point.Empty, tssSeparator.Size));
             };
 
             dropDown.Items.Add(tssSeparator);
@@ -356,6 +357,7 @@ namespace WriterManager
             };
 
             dropDown.Items.Add(tsi);
+            SizeFromRows(dropDown, width);
 
             this.toolStripDropDownButtonSymbol.DropDownOpening += delegate(object sender, EventArgs e)
             {
@@ -502,9 +504,10 @@ namespace WriterManager
             tssSeparator.Size = new Size(width - 8, 1);
             tssSeparator.Margin = new Padding(1, 4, 0, 3);
 
+            // Fills only the separator: Mono paints each item clipped to the whole drop-down.
             tssSeparator.Paint += delegate(object sender, PaintEventArgs e)
             {
-                e.Graphics.Clear(SystemColors.ControlDark);
+                e.Graphics.FillRectangle(SystemBrushes.ControlDark, new Rectangle(Point.Empty, tssSeparator.Size));
             };
 
             tsdd.Items.Add(tssSeparator);
@@ -539,6 +542,7 @@ namespace WriterManager
             };
 
             tsdd.Items.Add(tsi);
+            SizeFromRows(tsdd, width);
 
             // Wire events for the top level object (the dropdown button) 
             // and the DropDown (the split part)
@@ -658,6 +662,27 @@ namespace WriterManager
 
                 FocusParentRegion();
             };
+        }
+
+        /// <summary>
+        /// Sizes a flow-layout drop-down from its rows, as Windows lays it out: Mono keeps one with
+        /// a maximum size a single row tall.
+        /// </summary>
+        private static void SizeFromRows(ToolStripDropDown dropDown, int width)
+        {
+            int x = 0, top = 0, row = 0;
+            foreach (ToolStripItem item in dropDown.Items)
+            {
+                Size size = item.Size + item.Margin.Size;
+                if (x > 0 && x + size.Width > width - dropDown.Padding.Horizontal)
+                {
+                    top += row;
+                    x = row = 0;
+                }
+                x += size.Width;
+                row = Math.Max(row, size.Height);
+            }
+            dropDown.MinimumSize = new Size(width, top + row + dropDown.Padding.Vertical);
         }
 
         #endregion Color picker
