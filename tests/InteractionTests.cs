@@ -137,6 +137,29 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void RightClickOutsideTheSelectionActsOnTheFieldUnderIt()
+        {
+            var r = Region();
+            var c = r.GetCanvas();
+            c.ChartHeader.WriterArea.SetWriterData("<span style=\"font-family: 'Arial'; font-size: 10pt\"><div>" +
+                "<span class=\"object-field\" data-category=\"Worksheet Info\" data-type=\"author\" data-format=\"\">#</span> " +
+                "<span class=\"object-field\" data-category=\"Date/Time\" data-type=\"date\" data-format=\"yyyy-MM-dd\">2024-01-31</span></div></span>");
+            r.UpdateSizes();
+            Paint(r);
+            Click(r, Middle(c.ChartHeader.VisibleBounds));
+            r.OnCommandSend("!"); // edits the title
+            r.OnCommandSend("HOME");
+            r.OnCommandSend("SRIGHT"); // the author field, by keyboard
+            Rectangle b = c.ChartHeader.VisibleBounds;
+            Point date = new Point(b.Right - b.Width / 4, b.Y + b.Height / 2);
+            r.OnMouseDown(At(date, 1, MouseButtons.Right));
+            r.OnMouseUp(At(date, 1, MouseButtons.Right));
+            RegionTests.Menu(r).First(m => m.Text == "Make it static").Action(new MenuButtonArgs());
+            Assert.Contains("data-type=\"author\"", r.WriterArea.ToHTML());
+            Assert.DoesNotContain("data-type=\"date\"", r.WriterArea.ToHTML());
+        }
+
+        [Fact]
         public void DataValueFieldInTheLabelsTemplateRelabelsEverySliceWithItsOwnValue()
         {
             var r = Region();

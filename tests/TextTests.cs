@@ -108,6 +108,39 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void AFieldSelectedByKeyboardTakesTheFieldCommands()
+        {
+            var area = Area(@"By <span class=""object-field"" data-category=""Worksheet Info"" data-type=""author"" data-format="""">#</span>");
+            area.Focused = true;
+            foreach (string key in new[] { "HOME", "RIGHT", "RIGHT", "RIGHT", "SRIGHT" }) area.OnCommandSend(key);
+            Assert.True(area.IsFieldSelected());
+            Assert.True(area.IsFieldSelectedUpdatable());
+            area.FieldToGlyphs(); // Make it static
+            Assert.Equal("By #", area.PlainText);
+            Assert.DoesNotContain("object-field", area.ToHTML());
+        }
+
+        [Fact]
+        public void AnEmptyLinkTargetMakesNoLink()
+        {
+            var area = Area();
+            area.Focused = true;
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f is FormHyperlink) { timer.Stop(); f.AcceptButton.PerformClick(); return; }
+                };
+                timer.Start();
+                Keyboard.With(Keys.Control | Keys.Shift, () => area.OnKeyDown(new KeyEventOptions(72))); // Ctrl+Shift+H, both boxes empty, OK
+            }
+            Type(area, "plain");
+            Assert.Equal("plain", area.PlainText);
+            Assert.DoesNotContain("<a ", area.ToHTML());
+        }
+
+        [Fact]
         public void XmlRoundTripRestoresFormattedText()
         {
             var area = Area("<strong>Title</strong> and <em>more</em>");

@@ -230,12 +230,20 @@ namespace PieChartRegion
                         this._TextMouse = true;
                         this.WriterArea.OnMouseDown(e);
                     }
-                    else if (!this.WriterArea.HasSelection())
+                    else
                     {
-                        // A right click selects the math, field or link under it for the context
-                        // menu, and keeps a selection made before.
-                        this.WriterArea.OnMouseDown(e);
-                        this.WriterArea.OnMouseUp(e);
+                        // A right click inside the selection keeps it for the context menu;
+                        // elsewhere it selects the math, field or link under it. The hit test
+                        // clears the selected object, which is kept.
+                        WriterArea area = this.WriterArea;
+                        int selected = area.SelectedObject;
+                        int index = area.GetGlyphFromPointer(p.X - area.Location.X, p.Y - area.Location.Y);
+                        area.SelectedObject = selected;
+                        if (!area.HasSelection() || index < area.SelectionStart || index >= area.SelectionEnd)
+                        {
+                            area.OnMouseDown(e);
+                            area.OnMouseUp(e);
+                        }
                     }
                     return;
                 }

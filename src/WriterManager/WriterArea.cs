@@ -1240,7 +1240,7 @@ namespace WriterManager
         public bool IsFieldSelectedUpdatable()
         {
             return (IsFieldSelected() && (GlobalEnvironment.FieldDictionary.Exists(Glyphs[SelectionStart].Object as FieldItem) ||
-                FieldDictionary.Exists(Glyphs[SelectedObject].Object as FieldItem)));
+                FieldDictionary.Exists(Glyphs[SelectionStart].Object as FieldItem)));
         }
 
         public bool IsLinkSelected()
@@ -1404,7 +1404,7 @@ namespace WriterManager
         {
             if(IsFieldSelected())
             {
-                InsertPlainText(Glyphs[SelectedObject].Text);
+                InsertPlainText(Glyphs[SelectionStart].Text);
                 OnWriterAreaChanged("Text");
             }
         }
@@ -2534,7 +2534,7 @@ namespace WriterManager
             CaretLine = line;
             UpdatePrototypeStyle();
         }
-        int GetGlyphFromPointer(int x, int y)
+        internal int GetGlyphFromPointer(int x, int y)
         {
             SelectedObject = -1;
             y -= PaddingTop;
@@ -4571,7 +4571,7 @@ namespace WriterManager
                 text = form.LinkTag;
                 hyperlink = form.LinkTarget;
 
-                if (string.IsNullOrEmpty(hyperlink) && SelectionLength > 0)
+                if (string.IsNullOrEmpty(hyperlink))
                 {
                     for (int i = SelectionStart; i < SelectionEnd; i++)
                     {
