@@ -202,12 +202,12 @@ namespace PieChartRegion
         }
 
         /// <summary>
-        /// Lays out the chart, then the region: the chart on top, the input below it.
+        /// Lays out the chart, then (through its LayoutChanged) the region: the chart on top, the
+        /// input below it.
         /// </summary>
         public void UpdateSizes()
         {
             canvas.UpdateSizes(false);
-            LayOut();
         }
 
         /// <summary>
