@@ -370,6 +370,16 @@ namespace PieChartRegion.Tests
                 box.SelectedText = "5";
                 Assert.Equal(45, margin.Value);
                 Assert.Equal("45 px", margin.Text);
+
+                box.SelectAll(); // the minimum is 2: "1" stays as typed until the "0" follows
+                box.SelectedText = "1";
+                box.SelectedText = "0";
+                Assert.Equal("10 px", margin.Text);
+                box.Select(0, 2); // "10" of "10 px"
+                box.SelectedText = "1";
+                typeof(UpDownBase).GetMethod("ValidateEditText", Private).Invoke(margin, null); // the typing ends
+                Assert.Equal(2, margin.Value);
+                Assert.Equal("2 px", margin.Text);
             }
         }
 

@@ -92,14 +92,27 @@ namespace WriterManager
             if (decimal.TryParse(Regex.Match(this.Text, @"-?\d+([.,]\d+)?").Value, out tmpValue))
             {
                 // Clamped before assignment because setting Value outside Minimum..Maximum throws.
+                // A number below Minimum is left as typed, as the next digit may bring it in range
+                // (1 on the way to 10); ValidateEditText clamps it once the typing ends.
                 if (tmpValue > this.Maximum) tmpValue = this.Maximum;
-                if (tmpValue < this.Minimum) tmpValue = this.Minimum;
-
-                this.Value = tmpValue;
-                if (box != null) box.SelectionStart = caret;
+                if (tmpValue >= this.Minimum)
+                {
+                    this.Value = tmpValue;
+                    if (box != null) box.SelectionStart = caret;
+                }
             }
 
             base.OnTextChanged(e);
+        }
+
+        protected override void ValidateEditText()
+        {
+            // The typing has ended: a number still below Minimum is clamped to it, also where the
+            // unit is left in the text ("1 px"), which the base parse can't read.
+            decimal tmpValue;
+            if (decimal.TryParse(Regex.Match(this.Text, @"-?\d+([.,]\d+)?").Value, out tmpValue) && tmpValue < this.Minimum)
+                this.Value = this.Minimum;
+            base.ValidateEditText();
         }
     }
     #endregion
