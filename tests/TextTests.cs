@@ -73,12 +73,16 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
-        public void LettersStandApartAndTheUnderlineLiesUnderThem()
+        public void LettersStandApartTheUnderlineLiesUnderThemAndTheStrikeOutThroughThem()
         {
             var plain = Ink("HH");
             int[] columns = plain.Item2;
             Assert.True(columns.Length < columns.Last() - columns.First() + 1, "a blank column between the letters");
             Assert.True(Ink("<span style=\"text-decoration: underline\">HH</span>").Item1.Last() > plain.Item1.Last(), "the line under the letters");
+            var lower = Ink("<span style=\"font-family: 'DejaVu Sans'; font-size: 8pt\">tea</span>");
+            var struck = Ink("<span style=\"font-family: 'DejaVu Sans'; font-size: 8pt; text-decoration: line-through\">tea</span>");
+            Assert.Equal(lower.Item1, struck.Item1); // the strike-out lies within the letters' rows
+            Assert.True(struck.Item2.Length > lower.Item2.Length, "the strike-out joins the letters");
         }
 
         [Fact]

@@ -136,6 +136,25 @@ namespace WriterManager
                         }
                     }
 
+                    // Nor a strike-out: a hyphen, drawn the same way with column 0 through its
+                    // middle, stands in for it.
+                    if (strikeoutLocation == -1)
+                    {
+                        g.Clear(Color.Transparent);
+                        Font strikeoutFont = new Font(Font, strikeoutStyle);
+                        g.DrawString("-", strikeoutFont, Brushes.Blue,
+                            -g.MeasureString("-", strikeoutFont, PointF.Empty, StringFormat.GenericTypographic).Width / 2, 0.0f, StringFormat.GenericTypographic);
+                        for (int h = 0; h < image.Height; h++)
+                        {
+                            if (image.GetPixel(0, h).A > 0)
+                            {
+                                strikeoutTickness++;
+                                if (strikeoutLocation == -1)
+                                    strikeoutLocation = h;
+                            }
+                        }
+                    }
+
                     // The padding the graphics adds before a measured string, which
                     // MeasureGlyphSize takes off each glyph: a sixth of an em with Windows' GDI+,
                     // none with libgdiplus.
