@@ -121,38 +121,17 @@ namespace WriterManager
                     // libgdiplus draws no underline with some fonts and sizes: the line of
                     // underscores, drawn the same way, stands in for it.
                     if (underlineLocation == -1)
-                    {
-                        g.Clear(Color.Transparent);
-                        g.DrawString("____________", new Font(Font, underlineStyle), Brushes.Red,
-                            0.0f - 2 * Font.Height, 0.0f, StringFormat.GenericTypographic);
-                        for (int h = 0; h < image.Height; h++)
-                        {
-                            if (image.GetPixel(0, h).A > 0)
-                            {
-                                underlineTickness++;
-                                if (underlineLocation == -1)
-                                    underlineLocation = h;
-                            }
-                        }
-                    }
+                        MeasureLine(image, g, "____________", new Font(Font, underlineStyle),
+                            0.0f - 2 * Font.Height, ref underlineLocation, ref underlineTickness);
 
                     // Nor a strike-out: a hyphen, drawn the same way with column 0 through its
                     // middle, stands in for it.
                     if (strikeoutLocation == -1)
                     {
-                        g.Clear(Color.Transparent);
                         Font strikeoutFont = new Font(Font, strikeoutStyle);
-                        g.DrawString("-", strikeoutFont, Brushes.Blue,
-                            -g.MeasureString("-", strikeoutFont, PointF.Empty, StringFormat.GenericTypographic).Width / 2, 0.0f, StringFormat.GenericTypographic);
-                        for (int h = 0; h < image.Height; h++)
-                        {
-                            if (image.GetPixel(0, h).A > 0)
-                            {
-                                strikeoutTickness++;
-                                if (strikeoutLocation == -1)
-                                    strikeoutLocation = h;
-                            }
-                        }
+                        MeasureLine(image, g, "-", strikeoutFont,
+                            -g.MeasureString("-", strikeoutFont, PointF.Empty, StringFormat.GenericTypographic).Width / 2,
+                            ref strikeoutLocation, ref strikeoutTickness);
                     }
 
                     // The padding the graphics adds before a measured string, which
@@ -171,6 +150,23 @@ namespace WriterManager
                     UnderlineTickness = underlineTickness;
                     StrikeoutLocation = strikeoutLocation + strikeoutTickness / 2;
                     StrikeoutTickness = strikeoutTickness;
+                }
+            }
+        }
+
+        // Draws the text alone at x and counts the rows its ink takes in column 0: the first is
+        // the top of the line and the count its thickness.
+        private static void MeasureLine(Bitmap image, Graphics g, string text, Font font, float x, ref int location, ref int tickness)
+        {
+            g.Clear(Color.Transparent);
+            g.DrawString(text, font, Brushes.Black, x, 0.0f, StringFormat.GenericTypographic);
+            for (int h = 0; h < image.Height; h++)
+            {
+                if (image.GetPixel(0, h).A > 0)
+                {
+                    tickness++;
+                    if (location == -1)
+                        location = h;
                 }
             }
         }
