@@ -99,6 +99,9 @@ namespace PieChartRegion.Tests
                 form.SelectTab(6);
                 Assert.Equal(new[] { 6 }, Enumerable.Range(0, 8).Where(i => items[i].Tag is UserControl && ((UserControl)items[i].Tag).Visible).ToArray());
                 Assert.True(((ToolStripButton)items[6]).Checked);
+
+                ((VerticalMenu)items[0].Owner.Parent).ButtonsHeight = 40; // the buttons already there follow
+                Assert.All(items.OfType<ToolStripButton>(), b => Assert.Equal(40, b.Height));
             }
             new FormSettings(new PieChartCanvas(new SessionProfile())).Dispose(); // a chart without data opens too
         }

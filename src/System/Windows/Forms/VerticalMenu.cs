@@ -50,8 +50,19 @@ namespace System.Windows.Forms{
                 Refresh();
         }
 
+        private int _ButtonsHeight;
+
         [Category("Appearance"), Description("Gets or sets the height of the buttons.")]
-        public int ButtonsHeight { get; set; }
+        public int ButtonsHeight{
+            get { return _ButtonsHeight; }
+            set{
+                _ButtonsHeight = value;
+                // The constructor sets the height before the toolstrip exists.
+                if (MenuToolStrip != null)
+                    foreach (ToolStripItem item in MenuToolStrip.Items)
+                        item.Height = value;
+            }
+        }
 
         //when the user control is resized, the buttons will follow
         protected override void OnSizeChanged(EventArgs e){
@@ -204,10 +215,10 @@ namespace System.Windows.Forms{
             } else if (e.Component == MyControl){
                 //we are getting deleted
                 for (int i = MyControl.MenuToolStrip.Items.Count - 1; i >= 0; i--){
-                    var button = MyControl.MenuToolStrip.Items[i] as ToolStripButton;
+                    ToolStripItem item = MyControl.MenuToolStrip.Items[i];
                     change.OnComponentChanging(MyControl, null);
-                    MyControl.MenuToolStrip.Items.Remove(button);
-                    host.DestroyComponent(button);
+                    MyControl.MenuToolStrip.Items.Remove(item);
+                    host.DestroyComponent(item);
                     change.OnComponentChanged(MyControl, null, null, null);
                 }
             }
@@ -219,9 +230,8 @@ namespace System.Windows.Forms{
                 return false;
             //iterate all buttons to see if they are being hit
             point = MyControl.PointToClient(point);
-            foreach (object item in MyControl.MenuToolStrip.Items){
-                // The cast assumes every item is a ToolStripButton.
-                Drawing.Rectangle rect = ((ToolStripButton) item).Bounds;
+            foreach (ToolStripItem item in MyControl.MenuToolStrip.Items){
+                Drawing.Rectangle rect = item.Bounds;
                 if (rect.Contains(point))
                     return true;
             }
