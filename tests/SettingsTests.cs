@@ -206,6 +206,26 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void ThresholdsOverAHundredSwitchedToPercentsBecomeTheHundredPercentShown()
+        {
+            var c = Chart.Make(new double[] { 50, 30, 20 });
+            c.DataThresholdOnPercents = c.LabelsThresholdOnPercents = false;
+            c.DataThreshold = 250;
+            c.LabelsThreshold = 150;
+            Chart.Update(c);
+            using (var form = Open(c))
+            {
+                var page = Page(form, 1);
+                Ctl<ComboBox>(page, "comboBoxThresholdData").SelectedIndex = 0;
+                Ctl<ComboBox>(page, "comboBoxThresholdLabels").SelectedIndex = 0;
+                Assert.Equal(100, Ctl<NumericUpDown>(page, "numericUpDownExThresholdData").Value);
+                Assert.Equal(1, c.DataThreshold, 6);
+                Assert.Equal(100, Ctl<NumericUpDown>(page, "numericUpDownExThresholdLabels").Value);
+                Assert.Equal(1, c.InnerLabels.Threshold, 6);
+            }
+        }
+
+        [Fact]
         public void LegendPageShowsPlacesShapesSizesAndSplitsTheLegend()
         {
             var c = Chart.Make(new double[] { 50, 30, 20 });

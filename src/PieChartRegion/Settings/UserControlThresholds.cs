@@ -86,13 +86,13 @@ namespace PieChartRegion.Settings
             if (this.comboBoxThresholdData.SelectedIndex == 0)
             {
                 this.numericUpDownExThresholdData.Unit = "%";
-                this.numericUpDownExThresholdData.Maximum = 100;
                 if (!this.RegionPreview.DataThresholdOnPercents)
                 {
                     this.RegionPreview.DataThresholdOnPercents = true;
                     this.RegionPreview.DataThreshold /= 100;
                     refresh = true;
                 }
+                this.numericUpDownExThresholdData.Maximum = 100;
             }
             else
             {
@@ -184,12 +184,12 @@ namespace PieChartRegion.Settings
             if (this.comboBoxThresholdLabels.SelectedIndex == 0)
             {
                 this.numericUpDownExThresholdLabels.Unit = "%";
-                this.numericUpDownExThresholdLabels.Maximum = 100;
                 if (!this.RegionPreview.LabelsThresholdOnPercents)
                 {
                     this.RegionPreview.LabelsThresholdOnPercents = true;
                     this.RegionPreview.LabelsThreshold /= 100;
                 }
+                this.numericUpDownExThresholdLabels.Maximum = 100;
             }
             else
             {
