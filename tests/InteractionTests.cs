@@ -112,6 +112,23 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void DoubleClickOnALegendItemAfterAHiddenSliceEditsItsOwnTemplate()
+        {
+            var r = Region("[\"a\", 50, \"\"; \"b\", 30, \"Transparent\"; \"c\", 15, \"\"; \"d\", 3, \"\"; \"e\", 2, \"\"]");
+            var c = r.GetCanvas();
+            c.DataThreshold = 0.05;
+            Chart.Update(c);
+            Paint(r);
+            var items = (WriterArea[])typeof(ChartLegend).GetField("_WriterAreas", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c.ChartLegend);
+            Assert.Equal(3, items.Length); // a, c, the threshold item
+            DoubleClick(r, Middle(items[0].Bounds));
+            Assert.Same(c.ChartLegend.DataWriterArea, r.WriterArea);
+            Click(r, Empty(c));
+            DoubleClick(r, Middle(items[2].Bounds));
+            Assert.Same(c.ChartLegend.ThresholdWriterArea, r.WriterArea);
+        }
+
+        [Fact]
         public void TypingIntoTheFocusedTitleChangesItsTextAndTheSavedXml()
         {
             var r = Region();
