@@ -80,6 +80,7 @@ namespace PieChartRegion
 						reg.CreateHistoryStep("SettingsDialog");
 					else
 						step.Apply(reg);
+					dlg.Dispose();
 				});
 
 			// When no chart element is focused, the menu offers export and settings. Otherwise it
@@ -213,7 +214,7 @@ namespace PieChartRegion
 				// The extension is lowercased. Any unlisted extension, including none, is saved as
 				// PNG.
 				string fileName = Path.GetExtension(args.DialogPath).ToLower();
-				Image img = pieRegion.DrawToBitmap().Unwrap<Bitmap>();
+				using(Image img = pieRegion.DrawToBitmap().Unwrap<Bitmap>())
 				switch(fileName)
 				{
 					default:

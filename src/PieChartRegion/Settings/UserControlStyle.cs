@@ -178,6 +178,7 @@ namespace PieChartRegion.Settings
                 this.RegionPreview.BackgroundColor = colorDialog.Color;
                 this.RegionPreview.Invalidate();
             }
+            colorDialog.Dispose();
         }
         #endregion Region
     }

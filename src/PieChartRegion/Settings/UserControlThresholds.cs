@@ -135,6 +135,7 @@ namespace PieChartRegion.Settings
                 this.RegionPreview.UpdateSliceColors();
                 this.RegionPreview.Invalidate();
             }
+            dialog.Dispose();
         }
 
         /// <summary>
