@@ -539,6 +539,7 @@ namespace PieChartRegion
                 // a line is drawn at all.
                 using (Pen forePen = new Pen(color, 1))
                     g.DrawPath(forePen, leaderPath);
+                leaderPath.Dispose();
             }
         }
 
@@ -579,7 +580,7 @@ namespace PieChartRegion
 
             var width = _MaxLabelWidth;
 
-            if (_SliceLabelSettings.LabelLocationRatio > 1f)
+            if (_SliceLabelSettings.LabelLocationRatio > 1f || _SliceLabelSettings.Parent.PieSeries.Count > 1)
             {
                 width += _SliceLabelSettings.LeaderLinesLandingLength;
             }
