@@ -114,8 +114,9 @@ namespace PieChartRegion.Settings
 
 
         /// <summary>
-        /// Enables or disables the whole panel to match legend visibility, then relays out the
-        /// chart, since showing or hiding the legend changes the space left for the pie.
+        /// Enables or disables the whole panel to match legend visibility (a colour button only in
+        /// Custom mode), then relays out the chart, since showing or hiding the legend changes the
+        /// space left for the pie.
         /// </summary>
         void CheckBoxShowCheckedChanged(object sender, EventArgs e)
         {
@@ -127,6 +128,9 @@ namespace PieChartRegion.Settings
             // The loop above also disables the check box, because it is a child of the group box.
             // It must stay usable, or the legend could never be shown again.
             checkBoxShow.Enabled = true;
+            this.buttonBgColor.Enabled &= this.comboBoxBgColor.SelectedIndex == 1;
+            this.buttonTextColor.Enabled &= this.comboBoxTextColor.SelectedIndex == 1;
+            this.buttonBorderColor.Enabled &= this.comboBoxBorderColor.SelectedIndex == 2;
 
             if (checkBoxShow.Checked)
             {
