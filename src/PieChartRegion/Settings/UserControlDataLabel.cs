@@ -61,7 +61,8 @@ namespace PieChartRegion.Settings {
 		}
 
 		/// <summary>
-		/// Enables or disables the whole group, writes Visible and re-lays out the chart.
+		/// Enables or disables the whole group (a colour button or the border combo only where its
+		/// combo allows it), writes Visible and re-lays out the chart.
 		/// </summary>
 		private void CheckBox1CheckedChanged(object sender, System.EventArgs e) {
 			foreach (System.Windows.Forms.Control control in groupBox1.Controls) {
@@ -70,6 +71,11 @@ namespace PieChartRegion.Settings {
 			// The check box sits inside groupBox1, so the loop above also disabled it. It is
 			// re-enabled here, or the labels could never be shown again.
 			checkBoxShow.Enabled = true;
+			buttonBgColor.Enabled &= comboBoxBgColor.SelectedIndex == 1;
+			comboBoxBorderColor.Enabled &= comboBoxBgColor.SelectedIndex > 0;
+			buttonBorderColor.Enabled &= comboBoxBgColor.SelectedIndex > 0 && comboBoxBorderColor.SelectedIndex == 2;
+			buttonTextColor.Enabled &= comboBoxTextColor.SelectedIndex == 1;
+			buttonLeaderLine.Enabled &= comboBoxLeaderLine.SelectedIndex == 2;
 			if (checkBoxShow.Checked) {
 				toolTipHints.SetToolTip(checkBoxShow, "Hide");
 			} else {
