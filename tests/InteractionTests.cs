@@ -204,6 +204,24 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void DoubleClickOnTheThresholdLabelEditsItsTemplateAndAClickInsideTheFrameKeepsIt()
+        {
+            var r = Region();
+            var c = r.GetCanvas();
+            c.InnerLabels.Visible = false;
+            c.DataThreshold = 0.25; // c (20 %) becomes the threshold slice
+            Chart.Update(c);
+            r.UpdateSizes();
+            Paint(r);
+            var rects = (Rectangle[])typeof(SeriesLabels).GetField("_Rectangles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c.PieSeries[0].OuterLabels);
+            DoubleClick(r, Middle(rects[rects.Length - 1]));
+            Assert.Same(c.OuterLabels.ThresholdWriterArea, r.WriterArea);
+            Rectangle text = r.WriterArea.Bounds;
+            Click(r, new Point(text.X - 1, text.Y - 1)); // on the frame's padding
+            Assert.Same(c.OuterLabels.ThresholdWriterArea, r.WriterArea);
+        }
+
+        [Fact]
         public void DraggingTheLegendShowsThePreviewAndMovesItOnRelease()
         {
             var r = Region();

@@ -307,9 +307,8 @@ namespace PieChartRegion
 
         public bool EditRegionContains(int x, int y)
         {
-            // A hit counts only while the data writer area has focus, even when the threshold area
-            // is the one shown.
-            return DataWriterArea.Focused && _EditBounds.Contains(x, y);
+            // A hit counts only while the data or threshold writer area has focus.
+            return (DataWriterArea.Focused || ThresholdWriterArea.Focused) && _EditBounds.Contains(x, y);
         }
 
         #endregion

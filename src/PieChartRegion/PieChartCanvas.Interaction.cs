@@ -178,10 +178,7 @@ namespace PieChartRegion
                 return ((ChartLabel)this._EditedElement).VisibleBounds.Contains(p);
             if (this._EditedElement == this.ChartLegend)
                 return this.ChartLegend.EditRegionContains(p.X, p.Y);
-            DataLabelsSettings labels = (DataLabelsSettings)this._EditedElement;
-            // Its hit test knows the box only while the data template is edited.
-            return labels.EditRegionContains(p.X, p.Y) ||
-                Rectangle.Inflate(this.WriterArea.Bounds, labels.BorderSize + labels.Padding, labels.BorderSize + labels.Padding).Contains(p);
+            return ((DataLabelsSettings)this._EditedElement).EditRegionContains(p.X, p.Y);
         }
 
         /// <summary>Called by OnPaint after the legend: the template's edit box; the end of a resize.</summary>
