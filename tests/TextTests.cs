@@ -147,13 +147,15 @@ namespace PieChartRegion.Tests
         [Fact]
         public void XmlRoundTripRestoresFormattedText()
         {
-            var area = Area("<strong>Title</strong> and <em>more</em>");
+            var area = Area();
+            area.SetWriterData("<span style=\"font-family: 'Arial'; font-size: 10pt; margin-left: 36pt; \"><div><strong>Title</strong> and <em>more</em></div></span>"); // indented
             var sw = new StringWriter();
             using (var w = XmlWriter.Create(sw)) { w.WriteStartElement("text"); area.ToXml(w, new FileParsingContext()); w.WriteEndElement(); }
             var back = Area();
             using (var r = XmlReader.Create(new StringReader(sw.ToString()))) { r.MoveToContent(); back.FromXml(r, new FileParsingContext()); }
             Assert.Equal(area.ToHTML(), back.ToHTML());
             Assert.Equal("Title and more", back.PlainText);
+            Assert.Contains("margin-left: 36pt", back.ToHTML());
         }
 
         [Fact]

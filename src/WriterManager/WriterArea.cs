@@ -3402,7 +3402,7 @@ namespace WriterManager
                 }
                 if (styles.ContainsKey("margin-left"))
                 {
-                    paragraphIndent = float.Parse(styles["margin-left"], NumberStyles.Float, CultureInfo.InvariantCulture);
+                    paragraphIndent = float.Parse(styles["margin-left"].Replace("pt", ""), NumberStyles.Float, CultureInfo.InvariantCulture);
                 }
                 if (Glyphs.Count == 1)
                 {
