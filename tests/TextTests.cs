@@ -159,6 +159,16 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void PastedLinesAndTabsStay()
+        {
+            var area = Area();
+            area.Focused = true;
+            Clipboard.SetText("tea\tcoffee\r\njuice");
+            Assert.True(area.Paste(new ClipboardManager()));
+            Assert.Equal("tea\tcoffee\njuice", area.PlainText);
+        }
+
+        [Fact]
         public void MathObjectCopiesAsMathMLWithTheDivisionInsideTheSum()
         {
             var area = Area(@"<img src=""#"" alt=""a+b/2"" data-style=""font-family: 'Arial'; font-size: 10pt; color: #000000; background-color: Transparent"">");

@@ -1567,7 +1567,7 @@ namespace WriterManager
             while (enumerator.MoveNext())
             {
                 string glyph = enumerator.GetTextElement();
-                if (!Char.IsControl(glyph[0]))
+                if (!Char.IsControl(glyph[0]) || glyph == "\n" || glyph == "\t")
                 {
                     glyphs.Add(new Glyph(glyph, CaretPrototype));
                 }
