@@ -125,6 +125,32 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void FieldDialogsOKWaitsForATypeWhenTheSelectedFieldIsUnknown()
+        {
+            var area = Area(@"<span class=""object-field"" data-category=""Gone"" data-type=""gone"" data-format="""">#</span>");
+            area.Focused = true;
+            area.OnCommandSend("HOME");
+            area.OnCommandSend("SRIGHT");
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f is FormField)
+                        {
+                            timer.Stop();
+                            ((Button)typeof(FormField).GetField("button1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).PerformClick(); // OK
+                            f.Close();
+                            return;
+                        }
+                };
+                timer.Start();
+                Keyboard.With(Keys.Control | Keys.Shift, () => area.OnKeyDown(new KeyEventOptions(88))); // Ctrl+Shift+X
+            }
+            Assert.Equal("#", area.PlainText);
+        }
+
+        [Fact]
         public void AnEmptyLinkTargetMakesNoLink()
         {
             var area = Area();

@@ -66,7 +66,7 @@ namespace WriterManager
                 textBox101.Text = listBoxEx102.SelectedValue as string;
 
             this.ActiveControl = listBoxEx101;
-            button1.Enabled = true;
+            button1.Enabled = listBoxEx101.SelectedIndex > -1;
         }
 
         private void PnlOptionsPaint(object sender, PaintEventArgs e)
@@ -83,6 +83,7 @@ namespace WriterManager
 
         private void ListBox101SelectedIndexChanged(object sender, EventArgs e)
         {
+            button1.Enabled = listBoxEx101.SelectedIndex > -1;
             // The global dictionary is tried first; the region dictionary is used only when the
             // global one has no formats for the entry.
             if (!GetTypeFormats(GlobalEnvironment.FieldDictionary) && !GetTypeFormats(WA.FieldDictionary))
