@@ -223,6 +223,22 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void OptionsDialogOpensWithTheLogOnAndNoLogPath()
+        {
+            FieldInfo log = typeof(GlobalEnvironment).GetField("LogFile", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo on = typeof(GlobalEnvironment).GetField("DebugLogEnabled", BindingFlags.NonPublic | BindingFlags.Static);
+            object path = log.GetValue(null);
+            log.SetValue(null, ""); // the data folder could not be made
+            on.SetValue(null, true);
+            try
+            {
+                using (var form = new FormOptions(Area()))
+                    Assert.True(((CheckBox)typeof(FormOptions).GetField("checkBox401", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Checked);
+            }
+            finally { log.SetValue(null, path); on.SetValue(null, false); }
+        }
+
+        [Fact]
         public void SettingsFilesAreCreatedWithDefaultsAndAWrongPowerModeValueStaysOff()
         {
             var env = typeof(GlobalEnvironment);

@@ -92,8 +92,8 @@ namespace WriterManager {
 			if (!GlobalEnvironment.PowerModeEnabled && !GlobalEnvironment.DebugLogEnabled) {
 				this.tabControl1.TabPages.Remove(tabPage4);
 			}
-			// With no log path, the checkbox stays disabled, so CheckBox401CheckedChanged never
-			// creates a file from an empty path.
+			// With no log path, the checkbox stays disabled, and CheckBox401CheckedChanged creates
+			// no file from an empty path.
 			if(String.IsNullOrEmpty(GlobalEnvironment.LogFile)) {
 				this.checkBox401.Enabled = false;
 				this.button401.Enabled = false;
@@ -160,7 +160,7 @@ namespace WriterManager {
 		}
 
 		void CheckBox401CheckedChanged(object sender, EventArgs e) {
-			if(this.checkBox401.Checked && !File.Exists(GlobalEnvironment.LogFile)) {
+			if(this.checkBox401.Checked && !String.IsNullOrEmpty(GlobalEnvironment.LogFile) && !File.Exists(GlobalEnvironment.LogFile)) {
 				File.Create(GlobalEnvironment.LogFile).Close();
 				this.button401.Enabled = true;
 				this.button402.Enabled = true;
