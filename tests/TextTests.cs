@@ -104,6 +104,27 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void TheToolbarEnablesWhatTheNextAreaAllows()
+        {
+            var locked = Area("locked");
+            locked.DisabledStyles = StyleType.FontFamily;
+            locked.Focused = true;
+            Keyboard.With(Keys.Control | Keys.Shift, () => locked.OnKeyDown(new KeyEventOptions(83))); // Ctrl+Shift+S
+            FormToolbar toolbar = GlobalEnvironment.Toolbar;
+            try
+            {
+                var family = (ToolStripItem)typeof(FormToolbar).GetField("toolStripComboBox1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(toolbar);
+                Assert.False(family.Enabled);
+                var free = Area("free");
+                locked.Focused = false;
+                free.Focused = true;
+                Type(free, "!");
+                Assert.True(family.Enabled);
+            }
+            finally { toolbar.Close(); }
+        }
+
+        [Fact]
         public void DateFieldShowsTodayAfterUpdate()
         {
             var area = Area(@"<span class=""object-field"" data-category=""Date/Time"" data-type=""date"" data-format=""yyyy-MM-dd"">#</span>");

@@ -1141,43 +1141,28 @@ namespace WriterManager
             #region Enable Or Disable Controls
 
             // StyleType.Font and the other group values are used as masks. A strip is disabled
-            // only when all of its bits are in DisabledStyles. When some of them are, each control
-            // is decided by its own flag.
+            // only when all of its bits are in DisabledStyles. Each control is decided by its own
+            // flag, so one enabled again by the next area shows enabled.
             this.toolStripCharacter.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Font) == StyleType.Font);
-            if ((this.WriterArea.DisabledStyles & StyleType.Font) != 0)
-            {
-                this.toolStripComboBox1.Enabled = !((this.WriterArea.DisabledStyles & StyleType.FontFamily) == StyleType.FontFamily);
-                this.toolStripComboBox2.Enabled = !((this.WriterArea.DisabledStyles & StyleType.FontSize) == StyleType.FontSize);
-            }
-            if ((this.WriterArea.DisabledStyles & StyleType.Decorations) != 0)
-            {
-                toolStripButton1.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Bold) == StyleType.Bold);
-                toolStripButton2.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Italic) == StyleType.Italic);
-                toolStripButton3.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Underline) == StyleType.Underline);
-                toolStripButton4.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Strikethrough) == StyleType.Strikethrough);
-            }
-            if ((this.WriterArea.DisabledStyles & StyleType.VerticalAlignments) != 0)
-            {
-                toolStripButton5.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Subscript) == StyleType.Subscript);
-                toolStripButton6.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Superscript) == StyleType.Superscript);
-            }
-            if ((this.WriterArea.DisabledStyles & StyleType.Colors) != 0)
-            {
-                toolStripSplitButtonFontColor.Enabled = !((this.WriterArea.DisabledStyles & StyleType.ForeColor) == StyleType.ForeColor);
-                toolStripSplitButtonHighlightColor.Enabled = !((this.WriterArea.DisabledStyles & StyleType.BackColor) == StyleType.BackColor);
-            }
+            this.toolStripComboBox1.Enabled = !((this.WriterArea.DisabledStyles & StyleType.FontFamily) == StyleType.FontFamily);
+            this.toolStripComboBox2.Enabled = !((this.WriterArea.DisabledStyles & StyleType.FontSize) == StyleType.FontSize);
+            toolStripButton1.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Bold) == StyleType.Bold);
+            toolStripButton2.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Italic) == StyleType.Italic);
+            toolStripButton3.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Underline) == StyleType.Underline);
+            toolStripButton4.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Strikethrough) == StyleType.Strikethrough);
+            toolStripButton5.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Subscript) == StyleType.Subscript);
+            toolStripButton6.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Superscript) == StyleType.Superscript);
+            toolStripSplitButtonFontColor.Enabled = !((this.WriterArea.DisabledStyles & StyleType.ForeColor) == StyleType.ForeColor);
+            toolStripSplitButtonHighlightColor.Enabled = !((this.WriterArea.DisabledStyles & StyleType.BackColor) == StyleType.BackColor);
 
             this.toolStripParagraph.Enabled = !((this.WriterArea.DisabledStyles & StyleType.HorizontalAlignments) == StyleType.HorizontalAlignments);
-            if ((this.WriterArea.DisabledStyles & StyleType.HorizontalAlignments) != 0)
-            {
-                toolStripButton7.Enabled = !((this.WriterArea.DisabledStyles & StyleType.LeftAlignment) == StyleType.LeftAlignment);
-                toolStripButton8.Enabled = !((this.WriterArea.DisabledStyles & StyleType.CenterAlignment) == StyleType.CenterAlignment);
-                toolStripButton9.Enabled = !((this.WriterArea.DisabledStyles & StyleType.RightAlignment) == StyleType.RightAlignment);
-                toolStripButton10.Enabled = !((this.WriterArea.DisabledStyles & StyleType.JustifyAlignment) == StyleType.JustifyAlignment);
-                // Both indent buttons follow the single Indent flag.
-                toolStripButton11.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Indent) == StyleType.Indent);
-                toolStripButton12.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Indent) == StyleType.Indent);
-            }
+            toolStripButton7.Enabled = !((this.WriterArea.DisabledStyles & StyleType.LeftAlignment) == StyleType.LeftAlignment);
+            toolStripButton8.Enabled = !((this.WriterArea.DisabledStyles & StyleType.CenterAlignment) == StyleType.CenterAlignment);
+            toolStripButton9.Enabled = !((this.WriterArea.DisabledStyles & StyleType.RightAlignment) == StyleType.RightAlignment);
+            toolStripButton10.Enabled = !((this.WriterArea.DisabledStyles & StyleType.JustifyAlignment) == StyleType.JustifyAlignment);
+            // Both indent buttons follow the single Indent flag.
+            toolStripButton11.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Indent) == StyleType.Indent);
+            toolStripButton12.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Indent) == StyleType.Indent);
 
 
 
@@ -1186,12 +1171,9 @@ namespace WriterManager
             toolStripFormat.Enabled = true;
 
             this.toolStripObjects.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Objects) == StyleType.Objects);
-            if ((this.WriterArea.DisabledStyles & StyleType.Objects) != 0)
-            {
-                toolStripButton15.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Hyperlink) == StyleType.Hyperlink);
-                toolStripButton16.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Math) == StyleType.Math);
-                toolStripButton17.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Field) == StyleType.Field);
-            }
+            toolStripButton15.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Hyperlink) == StyleType.Hyperlink);
+            toolStripButton16.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Math) == StyleType.Math);
+            toolStripButton17.Enabled = !((this.WriterArea.DisabledStyles & StyleType.Field) == StyleType.Field);
 
             // Le sottovoci del menu sono tutte attive e decidono loro le sezioni abilitate
             toolStripTools.Enabled = true;
