@@ -216,9 +216,9 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
-        public void MathObjectCopiesAsMathMLWithTheDivisionInsideTheSum()
+        public void MathObjectCopiesAsMathMLWithTheDivisionInsideTheSumAndTheLogBaseAsASubscript()
         {
-            var area = Area(@"<img src=""#"" alt=""a+b/2"" data-style=""font-family: 'Arial'; font-size: 10pt; color: #000000; background-color: Transparent"">");
+            var area = Area(@"<img src=""#"" alt=""a+b/2+log(8,2)"" data-style=""font-family: 'Arial'; font-size: 10pt; color: #000000; background-color: Transparent"">");
             var click = new MouseEventOptions(new System.Drawing.PointF(8, 6), MouseButtons.Left, 1, 0);
             area.OnMouseDown(click);
             area.OnMouseUp(click);
@@ -229,6 +229,7 @@ namespace PieChartRegion.Tests
             int plus = mathml.IndexOf("<mo>+</mo>"), frac = mathml.IndexOf("<mfrac>");
             Assert.True(plus > 0 && frac > plus, mathml);
             Assert.Contains("<mi>b</mi>", mathml.Substring(frac));
+            Assert.Contains("<msub><mi>log</mi><mrow><mn>2</mn></mrow></msub>", mathml);
         }
 
         [Fact]

@@ -278,7 +278,7 @@ namespace WriterManager
                         // With two arguments, Arguments[1] is the base and goes in the subscript,
                         // while Arguments[0] is the value in parentheses. For example, log(8, 2)
                         // renders as log₂(8).
-                        MathML.Append("<msub><mi>log</mi><mrow><mi>" + ToMathML(Arguments[1]) + "</mi></mrow></msub>");
+                        MathML.Append("<msub><mi>log</mi><mrow>" + ToMathML(Arguments[1]) + "</mrow></msub>");
                         MathML.Append("<mrow><mfenced open=\"(\" close=\")\"><mrow>");
                         MathML.Append(ToMathML(Arguments[0]));
                         MathML.Append("</mrow></mfenced></mrow>");
