@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using SMath.Controls;
 using SMath.Manager;
 using WriterManager;
 using Xunit;
@@ -230,6 +231,9 @@ namespace PieChartRegion.Tests
             Assert.True(plus > 0 && frac > plus, mathml);
             Assert.Contains("<mi>b</mi>", mathml.Substring(frac));
             Assert.Contains("<msub><mi>log</mi><mrow><mn>2</mn></mrow></msub>", mathml);
+
+            System.Func<WriterArea, MathRegion> math = a => (MathRegion)((System.Collections.Generic.List<Glyph>)typeof(WriterArea).GetField("Glyphs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a))[0].Object;
+            Assert.Same(math(area).SessionProfile, math(area.Clone()).SessionProfile); // the clone's math keeps the session
         }
 
         [Fact]

@@ -229,6 +229,7 @@ namespace WriterManager
         public WriterArea(WriterArea region)
         {
             GlobalEnvironment.LogInfo(@"> WriterArea(clone)");
+            SessionProfile = region.SessionProfile;
             PaddingTop = region.PaddingTop;
             PaddingLeft = region.PaddingLeft;
             PaddingBottom = region.PaddingBottom;
