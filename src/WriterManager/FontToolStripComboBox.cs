@@ -86,7 +86,9 @@ namespace WriterManager
 
                 string text = ((FontItem)Items[e.Index]).ToString();
                 // The extra "#" adds some padding to the measured width.
-                SizeF sf = ComboBox.CreateGraphics().MeasureString(text + "#", ((FontItem)Items[e.Index]).Font);
+                SizeF sf;
+                using (Graphics g = ComboBox.CreateGraphics())
+                    sf = g.MeasureString(text + "#", ((FontItem)Items[e.Index]).Font);
                 e.ItemWidth = (int)sf.Width;
                 if (e.ItemWidth > iDropWidth)
                 {
