@@ -388,7 +388,7 @@ namespace WriterManager
 		/// </returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (this.Text ?? string.Empty).GetHashCode() ^ this.FontIndex;
 		}
 	}
 

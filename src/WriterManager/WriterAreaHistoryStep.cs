@@ -87,9 +87,8 @@ namespace WriterManager
         // Used to make the compiler shut up about overriding Equals without GetHashCode
         public override int GetHashCode()
         {
-            // Equal steps may still hash differently, so hash-based collections will not treat
-            // them as duplicates.
-            return base.GetHashCode();
+            // From the same text and wrap width as Equals, so equal steps hash alike.
+            return (this.WriterData ?? string.Empty).GetHashCode() ^ this.WrapWidth;
         }
         #endregion
     }
