@@ -226,7 +226,7 @@ namespace WriterManager
                 // get current assembly path and escape relative preffix
                 string asmpath = Uri.UnescapeDataString(new UriBuilder(Assembly.GetExecutingAssembly().CodeBase).Path);
                 // get actual dir path to last 'plugin' instance and stripe off earlier
-                asmpath = Path.GetDirectoryName(asmpath.Substring(0, asmpath.IndexOf("plugin")));
+                asmpath = Path.GetDirectoryName(asmpath.Substring(0, asmpath.LastIndexOf("plugin")));
 
                 // when running within the debugger the current appdata location is redefined
                 if (asmpath == Path.GetDirectoryName(GlobalProfile.ApplicationPath))
