@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using SMath.Controls;
 using SMath.Manager;
 using WriterManager;
 using Xunit;
@@ -104,6 +105,27 @@ namespace PieChartRegion.Tests
         }
 
         [Fact]
+        public void TheToolbarEnablesWhatTheNextAreaAllows()
+        {
+            var locked = Area("locked");
+            locked.DisabledStyles = StyleType.FontFamily;
+            locked.Focused = true;
+            Keyboard.With(Keys.Control | Keys.Shift, () => locked.OnKeyDown(new KeyEventOptions(83))); // Ctrl+Shift+S
+            FormToolbar toolbar = GlobalEnvironment.Toolbar;
+            try
+            {
+                var family = (ToolStripItem)typeof(FormToolbar).GetField("toolStripComboBox1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(toolbar);
+                Assert.False(family.Enabled);
+                var free = Area("free");
+                locked.Focused = false;
+                free.Focused = true;
+                Type(free, "!");
+                Assert.True(family.Enabled);
+            }
+            finally { toolbar.Close(); }
+        }
+
+        [Fact]
         public void DateFieldShowsTodayAfterUpdate()
         {
             var area = Area(@"<span class=""object-field"" data-category=""Date/Time"" data-type=""date"" data-format=""yyyy-MM-dd"">#</span>");
@@ -122,6 +144,32 @@ namespace PieChartRegion.Tests
             area.FieldToGlyphs(); // Make it static
             Assert.Equal("By #", area.PlainText);
             Assert.DoesNotContain("object-field", area.ToHTML());
+        }
+
+        [Fact]
+        public void FieldDialogsOKWaitsForATypeWhenTheSelectedFieldIsUnknown()
+        {
+            var area = Area(@"<span class=""object-field"" data-category=""Gone"" data-type=""gone"" data-format="""">#</span>");
+            area.Focused = true;
+            area.OnCommandSend("HOME");
+            area.OnCommandSend("SRIGHT");
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f is FormField)
+                        {
+                            timer.Stop();
+                            ((Button)typeof(FormField).GetField("button1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).PerformClick(); // OK
+                            f.Close();
+                            return;
+                        }
+                };
+                timer.Start();
+                Keyboard.With(Keys.Control | Keys.Shift, () => area.OnKeyDown(new KeyEventOptions(88))); // Ctrl+Shift+X
+            }
+            Assert.Equal("#", area.PlainText);
         }
 
         [Fact]
@@ -147,19 +195,31 @@ namespace PieChartRegion.Tests
         [Fact]
         public void XmlRoundTripRestoresFormattedText()
         {
-            var area = Area("<strong>Title</strong> and <em>more</em>");
+            var area = Area();
+            area.SetWriterData("<span style=\"font-family: 'Arial'; font-size: 10pt; margin-left: 36pt; \"><div><strong>Title</strong> and <em>more</em></div></span>"); // indented
             var sw = new StringWriter();
             using (var w = XmlWriter.Create(sw)) { w.WriteStartElement("text"); area.ToXml(w, new FileParsingContext()); w.WriteEndElement(); }
             var back = Area();
             using (var r = XmlReader.Create(new StringReader(sw.ToString()))) { r.MoveToContent(); back.FromXml(r, new FileParsingContext()); }
             Assert.Equal(area.ToHTML(), back.ToHTML());
             Assert.Equal("Title and more", back.PlainText);
+            Assert.Contains("margin-left: 36pt", back.ToHTML());
         }
 
         [Fact]
-        public void MathObjectCopiesAsMathMLWithTheDivisionInsideTheSum()
+        public void PastedLinesAndTabsStay()
         {
-            var area = Area(@"<img src=""#"" alt=""a+b/2"" data-style=""font-family: 'Arial'; font-size: 10pt; color: #000000; background-color: Transparent"">");
+            var area = Area();
+            area.Focused = true;
+            Clipboard.SetText("tea\tcoffee\r\njuice");
+            Assert.True(area.Paste(new ClipboardManager()));
+            Assert.Equal("tea\tcoffee\njuice", area.PlainText);
+        }
+
+        [Fact]
+        public void MathObjectCopiesAsMathMLWithTheDivisionInsideTheSumAndTheLogBaseAsASubscript()
+        {
+            var area = Area(@"<img src=""#"" alt=""a+b/2+log(8,2)"" data-style=""font-family: 'Arial'; font-size: 10pt; color: #000000; background-color: Transparent"">");
             var click = new MouseEventOptions(new System.Drawing.PointF(8, 6), MouseButtons.Left, 1, 0);
             area.OnMouseDown(click);
             area.OnMouseUp(click);
@@ -170,6 +230,10 @@ namespace PieChartRegion.Tests
             int plus = mathml.IndexOf("<mo>+</mo>"), frac = mathml.IndexOf("<mfrac>");
             Assert.True(plus > 0 && frac > plus, mathml);
             Assert.Contains("<mi>b</mi>", mathml.Substring(frac));
+            Assert.Contains("<msub><mi>log</mi><mrow><mn>2</mn></mrow></msub>", mathml);
+
+            System.Func<WriterArea, MathRegion> math = a => (MathRegion)((System.Collections.Generic.List<Glyph>)typeof(WriterArea).GetField("Glyphs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a))[0].Object;
+            Assert.Same(math(area).SessionProfile, math(area.Clone()).SessionProfile); // the clone's math keeps the session
         }
 
         [Fact]
@@ -182,6 +246,22 @@ namespace PieChartRegion.Tests
                 Assert.Equal("3", box("textBox103"));
                 Assert.Equal("6", box("textBox104"));
             }
+        }
+
+        [Fact]
+        public void OptionsDialogOpensWithTheLogOnAndNoLogPath()
+        {
+            FieldInfo log = typeof(GlobalEnvironment).GetField("LogFile", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo on = typeof(GlobalEnvironment).GetField("DebugLogEnabled", BindingFlags.NonPublic | BindingFlags.Static);
+            object path = log.GetValue(null);
+            log.SetValue(null, ""); // the data folder could not be made
+            on.SetValue(null, true);
+            try
+            {
+                using (var form = new FormOptions(Area()))
+                    Assert.True(((CheckBox)typeof(FormOptions).GetField("checkBox401", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Checked);
+            }
+            finally { log.SetValue(null, path); on.SetValue(null, false); }
         }
 
         [Fact]

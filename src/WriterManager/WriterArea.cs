@@ -229,6 +229,7 @@ namespace WriterManager
         public WriterArea(WriterArea region)
         {
             GlobalEnvironment.LogInfo(@"> WriterArea(clone)");
+            SessionProfile = region.SessionProfile;
             PaddingTop = region.PaddingTop;
             PaddingLeft = region.PaddingLeft;
             PaddingBottom = region.PaddingBottom;
@@ -1567,7 +1568,7 @@ namespace WriterManager
             while (enumerator.MoveNext())
             {
                 string glyph = enumerator.GetTextElement();
-                if (!Char.IsControl(glyph[0]))
+                if (!Char.IsControl(glyph[0]) || glyph == "\n" || glyph == "\t")
                 {
                     glyphs.Add(new Glyph(glyph, CaretPrototype));
                 }
@@ -3402,7 +3403,7 @@ namespace WriterManager
                 }
                 if (styles.ContainsKey("margin-left"))
                 {
-                    paragraphIndent = float.Parse(styles["margin-left"], NumberStyles.Float, CultureInfo.InvariantCulture);
+                    paragraphIndent = float.Parse(styles["margin-left"].Replace("pt", ""), NumberStyles.Float, CultureInfo.InvariantCulture);
                 }
                 if (Glyphs.Count == 1)
                 {
