@@ -2797,7 +2797,7 @@ namespace WriterManager
             }
             else if (lastGlyph.LinkIndex != -1)
             {
-                string tag = string.Format(@"a href=""{0}""", Hyperlinks[lastGlyph.LinkIndex]);
+                string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
                 sb.AppendFormat(@"<{0}>", tag);
                 tags.Push(tag);
             }
@@ -2901,7 +2901,7 @@ namespace WriterManager
                     {
                         if (lastGlyph.LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", Hyperlinks[lastGlyph.LinkIndex]);
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
                             sb.AppendFormat(@"<{0}>", tag);
                             tags.Push(tag);
                         }
@@ -2922,12 +2922,12 @@ namespace WriterManager
                     {
                         if (caretGlyph.LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", Hyperlinks[caretGlyph.LinkIndex]);
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[caretGlyph.LinkIndex]));
                             closingTags.Add(tag);
                         }
                         if (Glyphs[i].LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", Hyperlinks[Glyphs[i].LinkIndex]);
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[Glyphs[i].LinkIndex]));
                             openingTags.Add(tag);
                         }
                     }
@@ -3797,7 +3797,7 @@ namespace WriterManager
                     Dictionary<string, string> tagProperties2 = ParseTag(tags[i].Split('>')[0]);
                     if (tagProperties2.ContainsKey(@"href"))
                     {
-                        string href = tagProperties2[@"href"];
+                        string href = HttpUtility.HtmlDecode(tagProperties2[@"href"]);
                         int linkIndex = Hyperlinks.IndexOf(href);
                         if (linkIndex == -1)
                         {
