@@ -1430,7 +1430,7 @@ namespace WriterManager
 
             for (int i = 0; i < textGlyphs.Count - 1; i++)
             {
-                textGlyphs[i].LinkIndex = 0;
+                textGlyphs[i].LinkIndex = Hyperlinks.Count;
                 textGlyphs[i].FontIndex = fontType;
                 textGlyphs[i].ForeColorIndex = 2;
             }
