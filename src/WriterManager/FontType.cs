@@ -81,16 +81,18 @@ namespace WriterManager
                     underlineStyle |= FontStyle.Underline;
                     // Drawing starts two font heights to the left so that column 0 falls inside
                     // the line run under or through the spaces, not on a glyph.
-                    g.DrawString("#          #", new Font(Font, underlineStyle), Brushes.Red,
-                        0.0f - 2 * Font.Height, 0.0f, StringFormat.GenericTypographic);
+                    using (Font underlineFont = new Font(Font, underlineStyle))
+                        g.DrawString("#          #", underlineFont, Brushes.Red,
+                            0.0f - 2 * Font.Height, 0.0f, StringFormat.GenericTypographic);
 
                     // Strikeout
 
                     FontStyle strikeoutStyle = Font.Style;
                     strikeoutStyle &= ~FontStyle.Underline;
                     strikeoutStyle |= FontStyle.Strikeout;
-                    g.DrawString("#          #", new Font(Font, strikeoutStyle), Brushes.Blue,
-                        0.0f - 2 * Font.Height, 0.0f, StringFormat.GenericTypographic);
+                    using (Font strikeoutFont = new Font(Font, strikeoutStyle))
+                        g.DrawString("#          #", strikeoutFont, Brushes.Blue,
+                            0.0f - 2 * Font.Height, 0.0f, StringFormat.GenericTypographic);
 
                     // Measures
 
@@ -121,8 +123,9 @@ namespace WriterManager
                     // libgdiplus draws no underline with some fonts and sizes: the line of
                     // underscores, drawn the same way, stands in for it.
                     if (underlineLocation == -1)
-                        MeasureLine(image, g, "____________", new Font(Font, underlineStyle),
-                            0.0f - 2 * Font.Height, ref underlineLocation, ref underlineTickness);
+                        using (Font underlineFont = new Font(Font, underlineStyle))
+                            MeasureLine(image, g, "____________", underlineFont,
+                                0.0f - 2 * Font.Height, ref underlineLocation, ref underlineTickness);
 
                     // Nor a strike-out: a hyphen, drawn the same way with column 0 through its
                     // middle, stands in for it.
@@ -132,6 +135,7 @@ namespace WriterManager
                         MeasureLine(image, g, "-", strikeoutFont,
                             -g.MeasureString("-", strikeoutFont, PointF.Empty, StringFormat.GenericTypographic).Width / 2,
                             ref strikeoutLocation, ref strikeoutTickness);
+                        strikeoutFont.Dispose();
                     }
 
                     // The padding the graphics adds before a measured string, which
