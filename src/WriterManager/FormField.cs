@@ -71,7 +71,8 @@ namespace WriterManager
 
         private void PnlOptionsPaint(object sender, PaintEventArgs e)
         {
-            e.Graphics.DrawLine(new Pen(Color.FromArgb(255, 223, 223, 223)), 0, pnlOptions.Height - 1, pnlOptions.Width, pnlOptions.Height - 1);
+            using (Pen pen = new Pen(Color.FromArgb(255, 223, 223, 223)))
+                e.Graphics.DrawLine(pen, 0, pnlOptions.Height - 1, pnlOptions.Width, pnlOptions.Height - 1);
 
             base.OnPaint(e);
         }
