@@ -427,8 +427,8 @@ namespace WriterManager
                 tcItem.Paint += delegate(object sender, PaintEventArgs e)
                 {
                     using (Pen p = new Pen(Color.Black))
+                    using (StringFormat sf = new StringFormat())
                     {
-                        StringFormat sf = new StringFormat();
                         sf.Alignment = StringAlignment.Center;
                         sf.LineAlignment = StringAlignment.Center;
 
@@ -539,6 +539,7 @@ namespace WriterManager
 
                     FocusParentRegion();
                 }
+                cd.Dispose();
             };
 
             tsdd.Items.Add(tsi);
