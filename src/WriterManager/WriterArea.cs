@@ -5296,6 +5296,7 @@ namespace WriterManager
         internal void SetMainStyle(Style style)
         {
             BackColor = style.HighlightColor;
+            FontTypes[0].Dispose();
             FontTypes[0] = new FontType(style.Font);
             Colors[0] = style.FontColor;
             Colors[1] = style.HighlightColor;
