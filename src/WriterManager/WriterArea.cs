@@ -316,6 +316,8 @@ namespace WriterManager
             {
                 font.Dispose();
             }
+            DoubleClick.Dispose();
+            CaretBlink.Dispose();
         }
 
         public void OnPaint(PaintEventOptions e)
