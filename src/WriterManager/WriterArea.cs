@@ -1671,6 +1671,7 @@ namespace WriterManager
                 writerArea.SetMainStyle(style);
                 writerArea.PlainText = Glyphs[glyphIndex].Text;
                 Size size = writerArea.Size;
+                writerArea.Dispose();
                 return size;
             }
             else
@@ -2318,6 +2319,7 @@ namespace WriterManager
                         writerArea.SetMainStyle(style);
                         writerArea.PlainText = Glyphs[i].Text;
                         writerArea.Draw(g, myX, myY + deltaY);
+                        writerArea.Dispose();
                         if (Focused && SelectedObject == i && SelectionLength == 1)
                         {
                             g.DrawRectangle(Pens.White, myX - 1, myY + deltaY - 1, Glyphs[i].Width + Glyphs[i].RightPadding, Glyphs[i].Height + 1);
