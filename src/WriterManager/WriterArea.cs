@@ -1686,6 +1686,7 @@ namespace WriterManager
                     regionArray = g.MeasureCharacterRanges(Glyphs[glyphIndex].Text, fontMetrics.Font, rectf, stringFormat);
                     int myWidth = 0;
                     RectangleF rect = regionArray[0].GetBounds(g);
+                    regionArray[0].Dispose();
                     return new Size(Math.Max(myWidth, (int)rect.Right - fontMetrics.WidthCorrection), fontMetrics.Font.Height);
                 }
             }
@@ -1700,7 +1701,8 @@ namespace WriterManager
         }
         void UpdateGlyphsSizes(int first, int last)
         {
-            using (Graphics g = Graphics.FromImage(new Bitmap(1, 1)))
+            using (Bitmap bmp = new Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(bmp))
             {
                 for (int gl = first; gl <= last; gl++)
                 {
