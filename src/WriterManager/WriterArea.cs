@@ -347,6 +347,7 @@ namespace WriterManager
                 bmp.RotateFlip(RotateFlip);
 
                 e.Graphics.DrawImage(global::SMath.Drawing.Graphics.Specifics.BitmapFromNativeImage<Bitmap>(bmp), X, Y);
+                bmp.Dispose();
             }
             else
             {
