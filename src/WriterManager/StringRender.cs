@@ -552,7 +552,7 @@ namespace WriterManager
 		/// </returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.FirstGlyph ^ (this.LastGlyph << 16);
 		}
 	}
 }
