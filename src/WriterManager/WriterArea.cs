@@ -317,6 +317,8 @@ namespace WriterManager
             {
                 font.Dispose();
             }
+            DoubleClick.Dispose();
+            CaretBlink.Dispose();
         }
 
         public void OnPaint(PaintEventOptions e)
@@ -346,6 +348,7 @@ namespace WriterManager
                 bmp.RotateFlip(RotateFlip);
 
                 e.Graphics.DrawImage(global::SMath.Drawing.Graphics.Specifics.BitmapFromNativeImage<Bitmap>(bmp), X, Y);
+                bmp.Dispose();
             }
             else
             {
@@ -1431,7 +1434,7 @@ namespace WriterManager
 
             for (int i = 0; i < textGlyphs.Count - 1; i++)
             {
-                textGlyphs[i].LinkIndex = 0;
+                textGlyphs[i].LinkIndex = Hyperlinks.Count;
                 textGlyphs[i].FontIndex = fontType;
                 textGlyphs[i].ForeColorIndex = 2;
             }
@@ -1670,6 +1673,7 @@ namespace WriterManager
                 writerArea.SetMainStyle(style);
                 writerArea.PlainText = Glyphs[glyphIndex].Text;
                 Size size = writerArea.Size;
+                writerArea.Dispose();
                 return size;
             }
             else
@@ -1684,6 +1688,7 @@ namespace WriterManager
                     regionArray = g.MeasureCharacterRanges(Glyphs[glyphIndex].Text, fontMetrics.Font, rectf, stringFormat);
                     int myWidth = 0;
                     RectangleF rect = regionArray[0].GetBounds(g);
+                    regionArray[0].Dispose();
                     return new Size(Math.Max(myWidth, (int)rect.Right - fontMetrics.WidthCorrection), fontMetrics.Font.Height);
                 }
             }
@@ -1698,7 +1703,8 @@ namespace WriterManager
         }
         void UpdateGlyphsSizes(int first, int last)
         {
-            using (Graphics g = Graphics.FromImage(new Bitmap(1, 1)))
+            using (Bitmap bmp = new Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(bmp))
             {
                 for (int gl = first; gl <= last; gl++)
                 {
@@ -2317,6 +2323,7 @@ namespace WriterManager
                         writerArea.SetMainStyle(style);
                         writerArea.PlainText = Glyphs[i].Text;
                         writerArea.Draw(g, myX, myY + deltaY);
+                        writerArea.Dispose();
                         if (Focused && SelectedObject == i && SelectionLength == 1)
                         {
                             g.DrawRectangle(Pens.White, myX - 1, myY + deltaY - 1, Glyphs[i].Width + Glyphs[i].RightPadding, Glyphs[i].Height + 1);
@@ -2798,7 +2805,7 @@ namespace WriterManager
             }
             else if (lastGlyph.LinkIndex != -1)
             {
-                string tag = string.Format(@"a href=""{0}""", Hyperlinks[lastGlyph.LinkIndex]);
+                string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
                 sb.AppendFormat(@"<{0}>", tag);
                 tags.Push(tag);
             }
@@ -2902,7 +2909,7 @@ namespace WriterManager
                     {
                         if (lastGlyph.LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", Hyperlinks[lastGlyph.LinkIndex]);
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
                             sb.AppendFormat(@"<{0}>", tag);
                             tags.Push(tag);
                         }
@@ -2923,12 +2930,12 @@ namespace WriterManager
                     {
                         if (caretGlyph.LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", Hyperlinks[caretGlyph.LinkIndex]);
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[caretGlyph.LinkIndex]));
                             closingTags.Add(tag);
                         }
                         if (Glyphs[i].LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", Hyperlinks[Glyphs[i].LinkIndex]);
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[Glyphs[i].LinkIndex]));
                             openingTags.Add(tag);
                         }
                     }
@@ -3798,7 +3805,7 @@ namespace WriterManager
                     Dictionary<string, string> tagProperties2 = ParseTag(tags[i].Split('>')[0]);
                     if (tagProperties2.ContainsKey(@"href"))
                     {
-                        string href = tagProperties2[@"href"];
+                        string href = HttpUtility.HtmlDecode(tagProperties2[@"href"]);
                         int linkIndex = Hyperlinks.IndexOf(href);
                         if (linkIndex == -1)
                         {
@@ -5297,6 +5304,7 @@ namespace WriterManager
         internal void SetMainStyle(Style style)
         {
             BackColor = style.HighlightColor;
+            FontTypes[0].Dispose();
             FontTypes[0] = new FontType(style.Font);
             Colors[0] = style.FontColor;
             Colors[1] = style.HighlightColor;
