@@ -178,9 +178,9 @@ namespace PieChartRegion.Tests
             Chart.Update(c);
             var bmp = Chart.Render(c);
             Point o = Chart.Center(c);
-            Assert.True(c.PiePerspectiveDepth < 140 && c.PiePerspectiveTickness > 10);
-            int below = Chart.Count(bmp, wall, new Rectangle(o.X - 1, o.Y, 102, c.PiePerspectiveDepth / 2 + c.PiePerspectiveTickness + 2));
-            Assert.True(below > 100 * c.PiePerspectiveTickness / 3, "front wall under the top face: " + below);
+            Assert.True(c.PiePerspectiveDepth < 140 && c.PiePerspectiveThickness > 10);
+            int below = Chart.Count(bmp, wall, new Rectangle(o.X - 1, o.Y, 102, c.PiePerspectiveDepth / 2 + c.PiePerspectiveThickness + 2));
+            Assert.True(below > 100 * c.PiePerspectiveThickness / 3, "front wall under the top face: " + below);
             Assert.InRange(Chart.Count(bmp, wall) - below, 0, 10); // elsewhere only a few anti-aliased edge pixels
             Assert.True(Chart.Same(Color.Red, bmp.GetPixel(o.X + 30, o.Y)), "top face");
         }

@@ -91,7 +91,7 @@ namespace PieChartRegion
         /// <summary>Height of the top face's ellipse.</summary>
         public int PiePerspectiveDepth { get; private set; }
         /// <summary>Visible thickness of the thickest ring, in px.</summary>
-        public int PiePerspectiveTickness { get; private set; }
+        public int PiePerspectiveThickness { get; private set; }
         /// <summary>True while the region is being resized; the helpers then draw placeholders.</summary>
         public bool PerfEnhanceOnResize { get; set; }
 
@@ -309,14 +309,14 @@ namespace PieChartRegion
             return this.Pie3DShape == Pie3DShapes.Steps && n > 1 ? thickness * (k + 1) / n : thickness;
         }
 
-        private int ShadowDepth { get { return PiePerspectiveTickness > 0 ? (int)Math.Ceiling(0.03 * this.PieDiameter * Math.Sin(Tilt)) + 1 : 0; } }
+        private int ShadowDepth { get { return PiePerspectiveThickness > 0 ? (int)Math.Ceiling(0.03 * this.PieDiameter * Math.Sin(Tilt)) + 1 : 0; } }
 
         /// <summary>Projected sizes of the pie and of each ring.</summary>
         public void UpdatePieSizes()
         {
             double cos = Math.Cos(Tilt), sin = Math.Sin(Tilt);
             this.PiePerspectiveDepth = Math.Max(1, (int)Math.Round(this.PieDiameter * cos));
-            this.PiePerspectiveTickness = (int)Math.Round(Math.Max(0, this.PieThicknessRatio) * this.PieDiameter * sin);
+            this.PiePerspectiveThickness = (int)Math.Round(Math.Max(0, this.PieThicknessRatio) * this.PieDiameter * sin);
             for (int k = 0; k < this.PieSeries.Count; k++)
             {
                 float inner, outer;
@@ -575,7 +575,7 @@ namespace PieChartRegion
                     offset = Math.Max(offset, slice.Entry == null ? this.ThresholdSliceOffset : slice.Entry.RadialOffset);
             int pad = (int)Math.Ceiling((Math.Max(0, this.PiePaddingRatio) + offset / 2) * this.PieDiameter) + this.EdgeThickness;
             int blockWidth = 2 * (side + pad) + this.PieDiameter;
-            int blockHeight = above + 2 * pad + this.PiePerspectiveDepth + this.PiePerspectiveTickness + this.ShadowDepth + below;
+            int blockHeight = above + 2 * pad + this.PiePerspectiveDepth + this.PiePerspectiveThickness + this.ShadowDepth + below;
 
             bool legend = this.ChartLegend.Visible && this.PieSeries.Count > 0;
             int legendWidth = legend ? this.ChartLegend.Width : 0, legendHeight = legend ? this.ChartLegend.Height : 0;

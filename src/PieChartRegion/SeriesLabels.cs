@@ -373,8 +373,8 @@ namespace PieChartRegion
                         // thickness plus the gap between that thickness and this slice's own
                         // thickness. This keeps labels of thinner rings level with those of the
                         // thickest ring.
-                        var dif = pieCanvas.PiePerspectiveTickness - series.PieSlices[index].Thickness;
-                        positionY -= (int)(pieCanvas.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio) + dif;
+                        var dif = pieCanvas.PiePerspectiveThickness - series.PieSlices[index].Thickness;
+                        positionY -= (int)(pieCanvas.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio) + dif;
                     }
                     else
                     {
@@ -487,9 +487,9 @@ namespace PieChartRegion
                 // at a fraction of the way out.
                 if (pieCanvas.PieSeries.Count > 1)
                 {
-                    var dif = pieCanvas.PiePerspectiveTickness - series.PieSlices[index].Thickness;
-                    textPositionY -= (int)(pieCanvas.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio) + dif;
-                    landingStartY -= (int)(pieCanvas.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio) + dif;
+                    var dif = pieCanvas.PiePerspectiveThickness - series.PieSlices[index].Thickness;
+                    textPositionY -= (int)(pieCanvas.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio) + dif;
+                    landingStartY -= (int)(pieCanvas.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio) + dif;
                     // seriesPatch starts the vertical part halfway up, so a slice drawn over
                     // another series does not get a duplicate lower segment.
                     if (seriesPatch)
@@ -605,7 +605,7 @@ namespace PieChartRegion
 
             if (_SliceLabelSettings.LabelLocationRatio > 1.0f || _SliceLabelSettings.Parent.PieSeries.Count > 1)
             {
-                height += (int)(_SliceLabelSettings.Parent.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio);
+                height += (int)(_SliceLabelSettings.Parent.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio);
             }
 
             return height;
@@ -626,11 +626,11 @@ namespace PieChartRegion
 
             // The bottom margin shrinks by the perspective thickness and the elevation, since the
             // pie depth already covers that space. The result is clamped at zero.
-            height -= _SliceLabelSettings.Parent.PiePerspectiveTickness;
+            height -= _SliceLabelSettings.Parent.PiePerspectiveThickness;
 
             if (_SliceLabelSettings.LabelLocationRatio > 1.0f || _SliceLabelSettings.Parent.PieSeries.Count > 1)
             {
-                height -= (int)(_SliceLabelSettings.Parent.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio);
+                height -= (int)(_SliceLabelSettings.Parent.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio);
             }
 
             return Math.Max(0, height);
