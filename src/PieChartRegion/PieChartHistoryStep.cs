@@ -29,10 +29,9 @@ namespace PieChartRegion {
         double PiePaddingRatio;
         double DoughnutHoleRatio;
         /// <summary>
-        /// Holds the canvas's PieThicknessRatio. The field name is used as it stands throughout
-        /// this class.
+        /// Holds the canvas's PieThicknessRatio.
         /// </summary>
-        double PieTicknessRatio;
+        double PieThicknessRatio;
         PieChartCanvas.Pie3DShapes Pie3DShape;
         double SeriesHoleRatio;
         double SeriesGapRatio;
@@ -186,7 +185,7 @@ namespace PieChartRegion {
             PieDiameter = canvas.PieDiameter;
             PiePaddingRatio = canvas.PiePaddingRatio;
             DoughnutHoleRatio = canvas.DoughnutHoleRatio;
-            PieTicknessRatio = canvas.PieThicknessRatio;
+            PieThicknessRatio = canvas.PieThicknessRatio;
             Pie3DShape = canvas.Pie3DShape;
             SeriesHoleRatio = canvas.SeriesHoleRatio;
             SeriesGapRatio = canvas.SeriesGapRatio;
@@ -332,7 +331,7 @@ namespace PieChartRegion {
             canvas.PieDiameter = this.PieDiameter;
             canvas.PiePaddingRatio = this.PiePaddingRatio;
             canvas.DoughnutHoleRatio = this.DoughnutHoleRatio;
-            canvas.PieThicknessRatio = this.PieTicknessRatio;
+            canvas.PieThicknessRatio = this.PieThicknessRatio;
             canvas.Pie3DShape = Pie3DShape;
             canvas.SeriesHoleRatio = SeriesHoleRatio;
             canvas.SeriesGapRatio = SeriesGapRatio;
@@ -548,7 +547,7 @@ namespace PieChartRegion {
                 PieDiameter != griObj.PieDiameter ||
                 !object.Equals(PiePaddingRatio, griObj.PiePaddingRatio) ||
                 !object.Equals(DoughnutHoleRatio, griObj.DoughnutHoleRatio) ||
-                !object.Equals(PieTicknessRatio, griObj.PieTicknessRatio) ||
+                !object.Equals(PieThicknessRatio, griObj.PieThicknessRatio) ||
                 Pie3DShape != griObj.Pie3DShape ||
                 !object.Equals(SeriesHoleRatio, griObj.SeriesHoleRatio) ||
                 !object.Equals(SeriesGapRatio, griObj.SeriesGapRatio) ||
