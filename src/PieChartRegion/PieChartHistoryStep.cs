@@ -534,135 +534,135 @@ namespace PieChartRegion {
         public override bool Equals(object obj) {
             // Any object that is not a PieChartHistoryStep, including null, is never equal to this
             // snapshot.
-            PieChartHistoryStep griObj = obj as PieChartHistoryStep;
-            if (griObj == null)
+            PieChartHistoryStep other = obj as PieChartHistoryStep;
+            if (other == null)
                 return false;
             // Any differing field makes the snapshots unequal. Double and float fields are
             // compared with object.Equals instead of !=, so two NaN values count as equal here,
             // whereas NaN != NaN would be true.
             if (
-                this.Border != griObj.Border ||
-                Orientation2D != griObj.Orientation2D ||
-                Orientation3D != griObj.Orientation3D ||
-                PieDiameter != griObj.PieDiameter ||
-                !object.Equals(PiePaddingRatio, griObj.PiePaddingRatio) ||
-                !object.Equals(DoughnutHoleRatio, griObj.DoughnutHoleRatio) ||
-                !object.Equals(PieThicknessRatio, griObj.PieThicknessRatio) ||
-                Pie3DShape != griObj.Pie3DShape ||
-                !object.Equals(SeriesHoleRatio, griObj.SeriesHoleRatio) ||
-                !object.Equals(SeriesGapRatio, griObj.SeriesGapRatio) ||
-                SeriesInnerIsPie != griObj.SeriesInnerIsPie ||
-                CanvasBorder != griObj.CanvasBorder ||
-                CanvasBgType != griObj.CanvasBgType ||
-                CanvasBgColor != griObj.CanvasBgColor ||
-                Theme != griObj.Theme ||
-                EdgeThickness != griObj.EdgeThickness ||
-                EdgeColorType != griObj.EdgeColorType ||
-                FillColorType != griObj.FillColorType ||
-                FillOpacity != griObj.FillOpacity ||
-                !object.Equals(RimDecorationRatio, griObj.RimDecorationRatio) ||
-                DataThresholdOnPercents != griObj.DataThresholdOnPercents ||
-                !object.Equals(DataThreshold, griObj.DataThreshold) ||
-                LabelsThresholdOnPercents != griObj.LabelsThresholdOnPercents ||
-                !object.Equals(LabelsThreshold, griObj.LabelsThreshold) ||
-                ThresholdSliceColor != griObj.ThresholdSliceColor ||
-                !object.Equals(ThresholdSliceOffset, griObj.ThresholdSliceOffset) ||
-                !Tools.JaggedArraysEquals(ThemeColors, griObj.ThemeColors) ||
-                !Tools.JaggedArraysEquals(RadialOffsets, griObj.RadialOffsets) ||
+                this.Border != other.Border ||
+                Orientation2D != other.Orientation2D ||
+                Orientation3D != other.Orientation3D ||
+                PieDiameter != other.PieDiameter ||
+                !object.Equals(PiePaddingRatio, other.PiePaddingRatio) ||
+                !object.Equals(DoughnutHoleRatio, other.DoughnutHoleRatio) ||
+                !object.Equals(PieThicknessRatio, other.PieThicknessRatio) ||
+                Pie3DShape != other.Pie3DShape ||
+                !object.Equals(SeriesHoleRatio, other.SeriesHoleRatio) ||
+                !object.Equals(SeriesGapRatio, other.SeriesGapRatio) ||
+                SeriesInnerIsPie != other.SeriesInnerIsPie ||
+                CanvasBorder != other.CanvasBorder ||
+                CanvasBgType != other.CanvasBgType ||
+                CanvasBgColor != other.CanvasBgColor ||
+                Theme != other.Theme ||
+                EdgeThickness != other.EdgeThickness ||
+                EdgeColorType != other.EdgeColorType ||
+                FillColorType != other.FillColorType ||
+                FillOpacity != other.FillOpacity ||
+                !object.Equals(RimDecorationRatio, other.RimDecorationRatio) ||
+                DataThresholdOnPercents != other.DataThresholdOnPercents ||
+                !object.Equals(DataThreshold, other.DataThreshold) ||
+                LabelsThresholdOnPercents != other.LabelsThresholdOnPercents ||
+                !object.Equals(LabelsThreshold, other.LabelsThreshold) ||
+                ThresholdSliceColor != other.ThresholdSliceColor ||
+                !object.Equals(ThresholdSliceOffset, other.ThresholdSliceOffset) ||
+                !Tools.JaggedArraysEquals(ThemeColors, other.ThemeColors) ||
+                !Tools.JaggedArraysEquals(RadialOffsets, other.RadialOffsets) ||
 
                 //Legend
-                !object.Equals(ChartLegendData, griObj.ChartLegendData) ||
-                !object.Equals(ChartLegendSeries, griObj.ChartLegendSeries) ||
-                !object.Equals(ChartLegendThreshold, griObj.ChartLegendThreshold) ||
-                ChartLegendVisible != griObj.ChartLegendVisible ||
-                ChartLegendTextColorType != griObj.ChartLegendTextColorType ||
-                ChartLegendTextColor != griObj.ChartLegendTextColor ||
-                ChartLegendBackgroundColorType != griObj.ChartLegendBackgroundColorType ||
-                ChartLegendBackgroundColor != griObj.ChartLegendBackgroundColor ||
-                ChartLegendSymbolSize != griObj.ChartLegendSymbolSize ||
-                ChartLegendSymbolShape != griObj.ChartLegendSymbolShape ||
-                ChartLegendBorderColorType != griObj.ChartLegendBorderColorType ||
-                ChartLegendBorderColor != griObj.ChartLegendBorderColor ||
-                ChartLegendBorderSize != griObj.ChartLegendBorderSize ||
-                ChartLegendMargin != griObj.ChartLegendMargin ||
-                ChartLegendPadding != griObj.ChartLegendPadding ||
-                ChartLegendSplitEvery != griObj.ChartLegendSplitEvery ||
-                ChartLegendPosition != griObj.ChartLegendPosition ||
+                !object.Equals(ChartLegendData, other.ChartLegendData) ||
+                !object.Equals(ChartLegendSeries, other.ChartLegendSeries) ||
+                !object.Equals(ChartLegendThreshold, other.ChartLegendThreshold) ||
+                ChartLegendVisible != other.ChartLegendVisible ||
+                ChartLegendTextColorType != other.ChartLegendTextColorType ||
+                ChartLegendTextColor != other.ChartLegendTextColor ||
+                ChartLegendBackgroundColorType != other.ChartLegendBackgroundColorType ||
+                ChartLegendBackgroundColor != other.ChartLegendBackgroundColor ||
+                ChartLegendSymbolSize != other.ChartLegendSymbolSize ||
+                ChartLegendSymbolShape != other.ChartLegendSymbolShape ||
+                ChartLegendBorderColorType != other.ChartLegendBorderColorType ||
+                ChartLegendBorderColor != other.ChartLegendBorderColor ||
+                ChartLegendBorderSize != other.ChartLegendBorderSize ||
+                ChartLegendMargin != other.ChartLegendMargin ||
+                ChartLegendPadding != other.ChartLegendPadding ||
+                ChartLegendSplitEvery != other.ChartLegendSplitEvery ||
+                ChartLegendPosition != other.ChartLegendPosition ||
 
                 //Title
-                !object.Equals(ChartHeaderText, griObj.ChartHeaderText) ||
-                ChartHeaderVisible != griObj.ChartHeaderVisible ||
-                ChartHeaderBackgroundColorType != griObj.ChartHeaderBackgroundColorType ||
-                ChartHeaderBackgroundColor != griObj.ChartHeaderBackgroundColor ||
-                ChartHeaderTextColorType != griObj.ChartHeaderTextColorType ||
-                ChartHeaderTextColor != griObj.ChartHeaderTextColor ||
-                ChartHeaderBorderColorType != griObj.ChartHeaderBorderColorType ||
-                ChartHeaderBorderColor != griObj.ChartHeaderBorderColor ||
-                ChartHeaderBorderSize != griObj.ChartHeaderBorderSize ||
-                ChartHeaderMargin != griObj.ChartHeaderMargin ||
-                ChartHeaderPadding != griObj.ChartHeaderPadding ||
-                ChartHeaderPosition != griObj.ChartHeaderPosition ||
+                !object.Equals(ChartHeaderText, other.ChartHeaderText) ||
+                ChartHeaderVisible != other.ChartHeaderVisible ||
+                ChartHeaderBackgroundColorType != other.ChartHeaderBackgroundColorType ||
+                ChartHeaderBackgroundColor != other.ChartHeaderBackgroundColor ||
+                ChartHeaderTextColorType != other.ChartHeaderTextColorType ||
+                ChartHeaderTextColor != other.ChartHeaderTextColor ||
+                ChartHeaderBorderColorType != other.ChartHeaderBorderColorType ||
+                ChartHeaderBorderColor != other.ChartHeaderBorderColor ||
+                ChartHeaderBorderSize != other.ChartHeaderBorderSize ||
+                ChartHeaderMargin != other.ChartHeaderMargin ||
+                ChartHeaderPadding != other.ChartHeaderPadding ||
+                ChartHeaderPosition != other.ChartHeaderPosition ||
 
                 //Subtitle
-                !object.Equals(ChartFooterText, griObj.ChartFooterText) ||
-                ChartFooterVisible != griObj.ChartFooterVisible ||
-                ChartFooterBackgroundColorType != griObj.ChartFooterBackgroundColorType ||
-                ChartFooterBackgroundColor != griObj.ChartFooterBackgroundColor ||
-                ChartFooterTextColorType != griObj.ChartFooterTextColorType ||
-                ChartFooterTextColor != griObj.ChartFooterTextColor ||
-                ChartFooterBorderColorType != griObj.ChartFooterBorderColorType ||
-                ChartFooterBorderColor != griObj.ChartFooterBorderColor ||
-                ChartFooterBorderSize != griObj.ChartFooterBorderSize ||
-                ChartFooterMargin != griObj.ChartFooterMargin ||
-                ChartFooterPadding != griObj.ChartFooterPadding ||
-                ChartFooterPosition != griObj.ChartFooterPosition ||
+                !object.Equals(ChartFooterText, other.ChartFooterText) ||
+                ChartFooterVisible != other.ChartFooterVisible ||
+                ChartFooterBackgroundColorType != other.ChartFooterBackgroundColorType ||
+                ChartFooterBackgroundColor != other.ChartFooterBackgroundColor ||
+                ChartFooterTextColorType != other.ChartFooterTextColorType ||
+                ChartFooterTextColor != other.ChartFooterTextColor ||
+                ChartFooterBorderColorType != other.ChartFooterBorderColorType ||
+                ChartFooterBorderColor != other.ChartFooterBorderColor ||
+                ChartFooterBorderSize != other.ChartFooterBorderSize ||
+                ChartFooterMargin != other.ChartFooterMargin ||
+                ChartFooterPadding != other.ChartFooterPadding ||
+                ChartFooterPosition != other.ChartFooterPosition ||
 
                 //Inner labels
-                !object.Equals(InnerLabelsData, griObj.InnerLabelsData) ||
-                !object.Equals(InnerLabelsThreshold, griObj.InnerLabelsThreshold) ||
-                InnerLabelsVisible != griObj.InnerLabelsVisible ||
-                InnerLabelsTextColorType != griObj.InnerLabelsTextColorType ||
-                InnerLabelsTextColor != griObj.InnerLabelsTextColor ||
-                InnerLabelsTextLayout != griObj.InnerLabelsTextLayout ||
-                InnerLabelsBackgroundColorType != griObj.InnerLabelsBackgroundColorType ||
-                InnerLabelsBackgroundColor != griObj.InnerLabelsBackgroundColor ||
-                InnerLabelsPadding != griObj.InnerLabelsPadding ||
-                InnerLabelsBorderSize != griObj.InnerLabelsBorderSize ||
-                InnerLabelsBorderColorType != griObj.InnerLabelsBorderColorType ||
-                InnerLabelsBorderColor != griObj.InnerLabelsBorderColor ||
-                InnerLabelsLeaderLinesColorType != griObj.InnerLabelsLeaderLinesColorType ||
-                InnerLabelsLeaderLinesColor != griObj.InnerLabelsLeaderLinesColor ||
-                InnerLabelsLeaderLinesThickness != griObj.InnerLabelsLeaderLinesThickness ||
-                InnerLabelsLeaderLinesLandingLength != griObj.InnerLabelsLeaderLinesLandingLength ||
-                !object.Equals(InnerLabelsLeaderLinesOffsetRatio, griObj.InnerLabelsLeaderLinesOffsetRatio) ||
-                !object.Equals(InnerLabelsLabelLocationRatio, griObj.InnerLabelsLabelLocationRatio) ||
-                !object.Equals(InnerLabelsLabelElevationRatio, griObj.InnerLabelsLabelElevationRatio) ||
-                InnerLabelsVerticalPosition != griObj.InnerLabelsVerticalPosition ||
+                !object.Equals(InnerLabelsData, other.InnerLabelsData) ||
+                !object.Equals(InnerLabelsThreshold, other.InnerLabelsThreshold) ||
+                InnerLabelsVisible != other.InnerLabelsVisible ||
+                InnerLabelsTextColorType != other.InnerLabelsTextColorType ||
+                InnerLabelsTextColor != other.InnerLabelsTextColor ||
+                InnerLabelsTextLayout != other.InnerLabelsTextLayout ||
+                InnerLabelsBackgroundColorType != other.InnerLabelsBackgroundColorType ||
+                InnerLabelsBackgroundColor != other.InnerLabelsBackgroundColor ||
+                InnerLabelsPadding != other.InnerLabelsPadding ||
+                InnerLabelsBorderSize != other.InnerLabelsBorderSize ||
+                InnerLabelsBorderColorType != other.InnerLabelsBorderColorType ||
+                InnerLabelsBorderColor != other.InnerLabelsBorderColor ||
+                InnerLabelsLeaderLinesColorType != other.InnerLabelsLeaderLinesColorType ||
+                InnerLabelsLeaderLinesColor != other.InnerLabelsLeaderLinesColor ||
+                InnerLabelsLeaderLinesThickness != other.InnerLabelsLeaderLinesThickness ||
+                InnerLabelsLeaderLinesLandingLength != other.InnerLabelsLeaderLinesLandingLength ||
+                !object.Equals(InnerLabelsLeaderLinesOffsetRatio, other.InnerLabelsLeaderLinesOffsetRatio) ||
+                !object.Equals(InnerLabelsLabelLocationRatio, other.InnerLabelsLabelLocationRatio) ||
+                !object.Equals(InnerLabelsLabelElevationRatio, other.InnerLabelsLabelElevationRatio) ||
+                InnerLabelsVerticalPosition != other.InnerLabelsVerticalPosition ||
 
                 //Outer labels
-                !object.Equals(OuterLabelsData, griObj.OuterLabelsData) ||
-                !object.Equals(OuterLabelsThreshold, griObj.OuterLabelsThreshold) ||
-                OuterLabelsVisible != griObj.OuterLabelsVisible ||
-                OuterLabelsTextColorType != griObj.OuterLabelsTextColorType ||
-                OuterLabelsTextColor != griObj.OuterLabelsTextColor ||
-                OuterLabelsTextLayout != griObj.OuterLabelsTextLayout ||
-                OuterLabelsBackgroundColorType != griObj.OuterLabelsBackgroundColorType ||
-                OuterLabelsBackgroundColor != griObj.OuterLabelsBackgroundColor ||
-                OuterLabelsPadding != griObj.OuterLabelsPadding ||
-                OuterLabelsBorderSize != griObj.OuterLabelsBorderSize ||
-                OuterLabelsBorderColorType != griObj.OuterLabelsBorderColorType ||
-                OuterLabelsBorderColor != griObj.OuterLabelsBorderColor ||
-                OuterLabelsLeaderLinesColorType != griObj.OuterLabelsLeaderLinesColorType ||
-                OuterLabelsLeaderLinesColor != griObj.OuterLabelsLeaderLinesColor ||
-                OuterLabelsLeaderLinesThickness != griObj.OuterLabelsLeaderLinesThickness ||
-                OuterLabelsLeaderLinesLandingLength != griObj.OuterLabelsLeaderLinesLandingLength ||
-                !object.Equals(OuterLabelsLeaderLinesOffsetRatio, griObj.OuterLabelsLeaderLinesOffsetRatio) ||
-                !object.Equals(OuterLabelsLabelLocationRatio, griObj.OuterLabelsLabelLocationRatio) ||
-                !object.Equals(OuterLabelsLabelElevationRatio, griObj.OuterLabelsLabelElevationRatio) ||
-                OuterLabelsVerticalPosition != griObj.OuterLabelsVerticalPosition ||
+                !object.Equals(OuterLabelsData, other.OuterLabelsData) ||
+                !object.Equals(OuterLabelsThreshold, other.OuterLabelsThreshold) ||
+                OuterLabelsVisible != other.OuterLabelsVisible ||
+                OuterLabelsTextColorType != other.OuterLabelsTextColorType ||
+                OuterLabelsTextColor != other.OuterLabelsTextColor ||
+                OuterLabelsTextLayout != other.OuterLabelsTextLayout ||
+                OuterLabelsBackgroundColorType != other.OuterLabelsBackgroundColorType ||
+                OuterLabelsBackgroundColor != other.OuterLabelsBackgroundColor ||
+                OuterLabelsPadding != other.OuterLabelsPadding ||
+                OuterLabelsBorderSize != other.OuterLabelsBorderSize ||
+                OuterLabelsBorderColorType != other.OuterLabelsBorderColorType ||
+                OuterLabelsBorderColor != other.OuterLabelsBorderColor ||
+                OuterLabelsLeaderLinesColorType != other.OuterLabelsLeaderLinesColorType ||
+                OuterLabelsLeaderLinesColor != other.OuterLabelsLeaderLinesColor ||
+                OuterLabelsLeaderLinesThickness != other.OuterLabelsLeaderLinesThickness ||
+                OuterLabelsLeaderLinesLandingLength != other.OuterLabelsLeaderLinesLandingLength ||
+                !object.Equals(OuterLabelsLeaderLinesOffsetRatio, other.OuterLabelsLeaderLinesOffsetRatio) ||
+                !object.Equals(OuterLabelsLabelLocationRatio, other.OuterLabelsLabelLocationRatio) ||
+                !object.Equals(OuterLabelsLabelElevationRatio, other.OuterLabelsLabelElevationRatio) ||
+                OuterLabelsVerticalPosition != other.OuterLabelsVerticalPosition ||
                 
                 
-                PieAngle != griObj.PieAngle
+                PieAngle != other.PieAngle
 
             )
                 return false;
