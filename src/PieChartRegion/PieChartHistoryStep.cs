@@ -190,9 +190,9 @@ namespace PieChartRegion {
             SeriesHoleRatio = canvas.SeriesHoleRatio;
             SeriesGapRatio = canvas.SeriesGapRatio;
             SeriesInnerIsPie = canvas.SeriesInnerIsPie;
-            // The cast reads the canvas's own Border. That value is kept apart from the Border the
-            // base step records, and Equals checks both.
-            CanvasBorder = ((RegionBase)canvas).Border;
+            // The canvas's own Border is kept apart from the Border the base step records, and
+            // Equals checks both.
+            CanvasBorder = canvas.Border;
             CanvasBgType = canvas.BackgroundColorType;
             CanvasBgColor = canvas.BackgroundColor;
             Theme = canvas.Theme;
@@ -219,9 +219,8 @@ namespace PieChartRegion {
                 List<float> offsets = new List<float>();
                 for (int d = 0; d < canvas.PieSeries[s].DataEntries.Count; d++) {
                     colors.Add(canvas.PieSeries[s].DataEntries[d].ThemeColor);
-                    // RadialOffset is narrowed to float for storage. Equals compares these arrays
-                    // through Tools.JaggedArraysEquals.
-                    offsets.Add((float)canvas.PieSeries[s].DataEntries[d].RadialOffset);
+                    // Equals compares these arrays through Tools.JaggedArraysEquals.
+                    offsets.Add(canvas.PieSeries[s].DataEntries[d].RadialOffset);
                 }
                 ThemeColors[s] = colors.ToArray();
                 RadialOffsets[s] = offsets.ToArray();
@@ -336,7 +335,7 @@ namespace PieChartRegion {
             canvas.SeriesHoleRatio = SeriesHoleRatio;
             canvas.SeriesGapRatio = SeriesGapRatio;
             canvas.SeriesInnerIsPie = SeriesInnerIsPie;
-            ((RegionBase)canvas).Border = CanvasBorder;
+            canvas.Border = CanvasBorder;
             canvas.BackgroundColorType = CanvasBgType;
             canvas.BackgroundColor = CanvasBgColor;
             canvas.Theme = Theme;

@@ -401,7 +401,7 @@ namespace PieChartRegion
         {
             canvas.Parent = Parent;
             Border = Convert.ToBoolean(reader.GetAttribute("border"));
-            ((RegionBase)canvas).Border = Convert.ToBoolean(reader.GetAttribute("canvasBorder"));
+            canvas.Border = Convert.ToBoolean(reader.GetAttribute("canvasBorder"));
             canvas.PieOrientation2D = int.Parse(reader.GetAttribute("orientation2D"), Inv);
             canvas.PieOrientation3D = int.Parse(reader.GetAttribute("orientation3D"), Inv);
             canvas.PieCentralAngle = int.Parse(reader.GetAttribute("centralAngle"), Inv);
@@ -489,7 +489,7 @@ namespace PieChartRegion
         public override void ToXml(XmlWriter writer, FileParsingContext parsingContext)
         {
             writer.WriteAttributeString("border", Border.ToString().ToLowerInvariant());
-            writer.WriteAttributeString("canvasBorder", ((RegionBase)canvas).Border.ToString().ToLowerInvariant());
+            writer.WriteAttributeString("canvasBorder", canvas.Border.ToString().ToLowerInvariant());
             writer.WriteAttributeString("orientation2D", canvas.PieOrientation2D.ToString(Inv));
             writer.WriteAttributeString("orientation3D", canvas.PieOrientation3D.ToString(Inv));
             writer.WriteAttributeString("centralAngle", canvas.PieCentralAngle.ToString(Inv));
