@@ -213,9 +213,9 @@ namespace PieChartRegion
 			{
 				// The extension is lowercased. Any unlisted extension, including none, is saved as
 				// PNG.
-				string fileName = Path.GetExtension(args.DialogPath).ToLower();
+				string extension = Path.GetExtension(args.DialogPath).ToLower();
 				using(Image img = pieRegion.DrawToBitmap().Unwrap<Bitmap>())
-				switch(fileName)
+				switch(extension)
 				{
 					default:
 						img.Save(args.DialogPath, ImageFormat.Png);
