@@ -85,7 +85,7 @@ namespace PieChartRegion
 
 			// When no chart element is focused, the menu offers export and settings. Otherwise it
 			// offers text-editing items.
-			if (!((PieChartRegion)context.CurrentRegions[0]).ObjectsFocused)
+			if (!reg.ObjectsFocused)
 			{
 				MenuButton miExport = new MenuButton(context.SessionProfile.CurrentLanguage.StringsGUI[76]);
 				miExport.AppendChild("Save as...", new ButtonAction(Export));
