@@ -135,8 +135,8 @@ namespace PieChartRegion
 
             // The full label size adds border and padding on both sides. Example: text 40 wide,
             // border 1, padding 2 gives 46.
-            _MaxLabelWidth = (int)(textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
-            _MaxLabelHeight = (int)(textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
+            _MaxLabelWidth = textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
+            _MaxLabelHeight = textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace PieChartRegion
         /// <param name="index">Pie slice index to completed rectangle array.</param>
         public void PaintLabels(PaintEventOptions e, int index)
         {
-            var g = (Graphics)e.Graphics.Unwrap<Graphics>();
+            var g = e.Graphics.Unwrap<Graphics>();
 
             var pieCanvas = _SliceLabelSettings.Parent;
             var series = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex];
@@ -197,7 +197,7 @@ namespace PieChartRegion
                                 : backColor;
                         else
                             hintColor = pieCanvas.BackgroundColorType == CanvasColorTypes.Transparent
-                                ? ((RegionBase)pieCanvas).BackColor
+                                ? pieCanvas.BackColor
                                 : pieCanvas.BackgroundColor;
 
                         borderColor = ChartThemes.AutoTextColor(hintColor, 160);
@@ -222,7 +222,7 @@ namespace PieChartRegion
                                 hintColor = series.PieSlices[index].FillColor;
                             else
                                 hintColor = pieCanvas.BackgroundColorType == CanvasColorTypes.Transparent
-                                    ? ((RegionBase)pieCanvas).BackColor
+                                    ? pieCanvas.BackColor
                                     : pieCanvas.BackgroundColor;
 
                         _WriterAreas[index].TextColor = ChartThemes.AutoTextColor(hintColor, 160);
@@ -513,7 +513,7 @@ namespace PieChartRegion
                     landingStartY -= (int)(series.PieSlices[index].Thickness * _SliceLabelSettings.LabelElevationRatio);
 
                     leaderPath.AddLine(startX, startY, textPositionX, textPositionY);
-                    leaderPath.AddLine(textPositionX, textPositionY, (int)landingStartX, textPositionY);
+                    leaderPath.AddLine(textPositionX, textPositionY, landingStartX, textPositionY);
                 }
 
                 var color = Color.Black;
@@ -523,7 +523,7 @@ namespace PieChartRegion
                     case DataLabelsSettings.BorderColorTypes.Auto:
                         {
                             color = ChartThemes.AutoTextColor(pieCanvas.BackgroundColorType == CanvasColorTypes.Transparent
-                                ? ((RegionBase)pieCanvas).BackColor
+                                ? pieCanvas.BackColor
                                 : pieCanvas.BackgroundColor, 160);
                             break;
                         }
@@ -665,8 +665,8 @@ namespace PieChartRegion
             _TextMaxWidth = textWidth;
             _TextMaxHeight = textHeight;
 
-            _MaxLabelWidth = (int)(textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
-            _MaxLabelHeight = (int)(textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
+            _MaxLabelWidth = textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
+            _MaxLabelHeight = textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
         }
 
         /// <summary>
