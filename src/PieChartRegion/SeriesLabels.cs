@@ -39,28 +39,25 @@ namespace PieChartRegion
 
         public WriterArea CreateWriterArea(int index, SessionProfile sessionProfile)
         {
-            var sliceLabelSettings = _SliceLabelSettings;
-            var series = sliceLabelSettings.Parent.PieSeries[_SeriesIndex];
+            var series = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex];
 
             var wa = new WriterArea(sessionProfile);
 
             var category = "Pie Chart";
-            var format1 = Tools.NumberFormats;
 
             wa.FieldDictionary.AddEntry(new FieldDictionaryEntry(
                 category,
                 "DataValue",
-                format1,
+                Tools.NumberFormats,
                 true,
                 format => series.PieSlices[index].Value
                     .ToString(format, CultureInfo.InvariantCulture)));
 
 
-            var format2 = Tools.NumberFormatsPercent;
             wa.FieldDictionary.AddEntry(new FieldDictionaryEntry(
                 category,
                 "DataPercent",
-                format2,
+                Tools.NumberFormatsPercent,
                 true,
                 format => string.Format(CultureInfo.InvariantCulture, string.Format("{{0:{0}}}%", format), series.PieSlices[index].Percent * 100)));
 
