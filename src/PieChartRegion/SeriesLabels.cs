@@ -110,18 +110,18 @@ namespace PieChartRegion
 
             // The arrays are rebuilt here because the slice count may have changed since
             // construction.
-            var seriesCnt = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex].PieSlices.Count;
+            var sliceCount = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex].PieSlices.Count;
 
-            _Rectangles = new Rectangle[seriesCnt];
-            _WriterAreas = new WriterArea[seriesCnt];
-            _LeftOriented = new bool?[seriesCnt];
+            _Rectangles = new Rectangle[sliceCount];
+            _WriterAreas = new WriterArea[sliceCount];
+            _LeftOriented = new bool?[sliceCount];
 
             // Widths and heights start at 6, so the measured maximum never drops below 6 pixels,
             // even with no slices.
             int textWidth = 6;
             int textHeight = 6;
 
-            for (int i = 0; i < seriesCnt; i++)
+            for (int i = 0; i < sliceCount; i++)
             {
                 _WriterAreas[i] = CreateWriterArea(i, sessionProfile);
                 textWidth = Math.Max(_WriterAreas[i].Size.Width, textWidth);
@@ -161,7 +161,7 @@ namespace PieChartRegion
             var oldTextRendering = g.TextRenderingHint;
 
             var center = series.PieSlices[index].CenterPoint;
-            var orientator = series.PieSlices[index].OrientationPoint;
+            var orientation = series.PieSlices[index].OrientationPoint;
 
             var backColor = Color.Transparent;
 
@@ -268,8 +268,8 @@ namespace PieChartRegion
                     ratio = 1 + (1 - series.PieSlices[index].BottomHoleBox.Width / series.PieSlices[index].BottomBox.Width) * (_SliceLabelSettings.LabelLocationRatio - 1);
                 }
 
-                float positionX = center.X + ratio * (orientator.X - center.X) - _WriterAreas[index].Width / 2;
-                float positionY = center.Y + ratio * (orientator.Y - center.Y) - _WriterAreas[index].Height / 2;
+                float positionX = center.X + ratio * (orientation.X - center.X) - _WriterAreas[index].Width / 2;
+                float positionY = center.Y + ratio * (orientation.Y - center.Y) - _WriterAreas[index].Height / 2;
 
                 positionX += 1;
                 positionY += 1;
@@ -279,19 +279,19 @@ namespace PieChartRegion
                     // The background circle's diameter is the text diagonal, so the whole text
                     // rectangle fits inside it. Example: text of 30 by 40 gives a circle 50
                     // across.
-                    var l = (float)Math.Sqrt(Math.Pow(_WriterAreas[index].Width, 2) + Math.Pow(_WriterAreas[index].Height, 2));
+                    var diameter = (float)Math.Sqrt(Math.Pow(_WriterAreas[index].Width, 2) + Math.Pow(_WriterAreas[index].Height, 2));
 
-                    float positionXX = center.X + ratio * (orientator.X - center.X) - l / 2;
-                    float positionYY = center.Y + ratio * (orientator.Y - center.Y) - l / 2;
+                    float circleX = center.X + ratio * (orientation.X - center.X) - diameter / 2;
+                    float circleY = center.Y + ratio * (orientation.Y - center.Y) - diameter / 2;
 
                     using (Brush backgroundBrush = new SolidBrush(backColor))
-                        g.FillEllipse(backgroundBrush, positionXX, positionYY, l, l);
+                        g.FillEllipse(backgroundBrush, circleX, circleY, diameter, diameter);
 
                     if (_SliceLabelSettings.BorderColorType != DataLabelsSettings.BorderColorTypes.None && _SliceLabelSettings.BorderSize > 0)
                         using (Pen borderPen = new Pen(ChartThemes.Darken(borderColor, 30), _SliceLabelSettings.BorderSize))
                         {
-                            g.DrawEllipse(borderPen, positionXX, positionYY, l, l);
-                            g.DrawEllipse(borderPen, positionXX, positionYY, l, l);
+                            g.DrawEllipse(borderPen, circleX, circleY, diameter, diameter);
+                            g.DrawEllipse(borderPen, circleX, circleY, diameter, diameter);
                         }
 
                 }
@@ -323,14 +323,14 @@ namespace PieChartRegion
                 {
                     _WriterAreas[index].OnPaint(e);
                     if (_SliceLabelSettings.Focused)
-                        using (Pen foucsedPen = new Pen(Color.Black, 1))
+                        using (Pen focusedPen = new Pen(Color.Black, 1))
                         {
-                            foucsedPen.DashStyle = DashStyle.Dot;
+                            focusedPen.DashStyle = DashStyle.Dot;
                             var r = new Rectangle(x - 2, y - 2, labelWidth + 3, labelHeight + 3);
 
                             g.SmoothingMode = SmoothingMode.Default;
                             g.DrawRectangle(Pens.White, r);
-                            g.DrawRectangle(foucsedPen, r);
+                            g.DrawRectangle(focusedPen, r);
 
                             g.SmoothingMode = oldSmoothingMode;
                         }
@@ -338,8 +338,8 @@ namespace PieChartRegion
             }
             else
             {
-                int textPositionX = (int)(center.X + _SliceLabelSettings.LabelLocationRatio * (orientator.X - center.X));
-                int textPositionY = (int)(center.Y + _SliceLabelSettings.LabelLocationRatio * (orientator.Y - center.Y));
+                int textPositionX = (int)(center.X + _SliceLabelSettings.LabelLocationRatio * (orientation.X - center.X));
+                int textPositionY = (int)(center.Y + _SliceLabelSettings.LabelLocationRatio * (orientation.Y - center.Y));
 
                 int positionX = textPositionX;
                 int positionY = textPositionY;
@@ -412,14 +412,14 @@ namespace PieChartRegion
                 {
                     _WriterAreas[index].OnPaint(e);
                     if (_SliceLabelSettings.Focused)
-                        using (Pen foucsedPen = new Pen(Color.Black, 1))
+                        using (Pen focusedPen = new Pen(Color.Black, 1))
                         {
-                            foucsedPen.DashStyle = DashStyle.Dot;
+                            focusedPen.DashStyle = DashStyle.Dot;
                             var r = new Rectangle(positionX - 2, positionY - 2, labelWidth + 3, labelHeight + 3);
 
                             g.SmoothingMode = SmoothingMode.Default;
                             g.DrawRectangle(Pens.White, r);
-                            g.DrawRectangle(foucsedPen, r);
+                            g.DrawRectangle(focusedPen, r);
 
                             g.SmoothingMode = oldSmoothingMode;
                         }
