@@ -207,7 +207,7 @@ namespace PieChartRegion
                 if ((DragDropPosition & Positions.Horizontal) == Positions.Center)
                     dx += (int)((e.ClipRectangle.Width - _Width) / 2f);
                 else if ((DragDropPosition & Positions.Horizontal) == Positions.Right)
-                    dx += (int)(e.ClipRectangle.Width - _Width);
+                    dx += e.ClipRectangle.Width - _Width;
 
                 ColorBrush ddpBrush = new ColorBrush(Color.FromArgb(230, 0, 0, 0));
                 e.Graphics.FillRectangle(ddpBrush, dx, dy, w, h);

@@ -521,7 +521,7 @@ namespace PieChartRegion
 				int dragDropWidth = (DragDropPosition & Positions.Horizontal) == Positions.Center ? HorizontalLayoutSize.Width : VerticalLayoutSize.Width;
 				int dragDropHeight = (DragDropPosition & Positions.Horizontal) == Positions.Center ? HorizontalLayoutSize.Height : VerticalLayoutSize.Height;
 
-				int clipWidth = (int)e.ClipRectangle.Width;
+				int clipWidth = e.ClipRectangle.Width;
 				// A preview that would nearly fill the clip width is shrunk to one third, so the
 				// target position stays recognisable.
 				if(!Parent.PerfEnhanceOnResize && dragDropWidth + 10 >= clipWidth)
@@ -531,12 +531,12 @@ namespace PieChartRegion
 				int dragDropY = (int) offsetY + Margin - 4;
 
 				if((DragDropPosition & Positions.Horizontal )== Positions.Right)
-					dragDropX += (int) e.ClipRectangle.Width - dragDropWidth + 1;
+					dragDropX += e.ClipRectangle.Width - dragDropWidth + 1;
 				else if ((DragDropPosition & Positions.Horizontal) == Positions.Center)
 					dragDropX += (int) ((e.ClipRectangle.Width - dragDropWidth) / 2f);
 
 
-				int clipHeight = (int)(e.ClipRectangle.Height - chartHeaderHeight - chartFooterHeight);
+				int clipHeight = e.ClipRectangle.Height - chartHeaderHeight - chartFooterHeight;
 
 				if(!Parent.PerfEnhanceOnResize && dragDropHeight + 10 >= clipHeight)
 					dragDropHeight = clipHeight / 3;
@@ -544,7 +544,7 @@ namespace PieChartRegion
 				if((DragDropPosition & Positions.Vertical) == Positions.Middle)
 					dragDropY += (int) ((e.ClipRectangle.Height - dragDropHeight - chartHeaderHeight - chartFooterHeight) / 2f);
 				else if((DragDropPosition & Positions.Vertical) == Positions.Bottom)
-					dragDropY += (int) (e.ClipRectangle.Height - dragDropHeight - chartHeaderHeight - chartFooterHeight);
+					dragDropY += e.ClipRectangle.Height - dragDropHeight - chartHeaderHeight - chartFooterHeight;
 
 				// The shadow is a mostly opaque black rectangle, roughly the size of the visible
 				// legend box.
@@ -651,8 +651,8 @@ namespace PieChartRegion
 						// Stores the threshold item's corner, with half the padding taken off,
 						// relative to the clip origin. Contains relies on this point.
 						_ThresholdLocation = new Point(
-									(int)(symX - e.ClipRectangle.Location.X - Padding / 2), 
-									(int)(symBaseY - e.ClipRectangle.Location.Y - Padding / 2));
+									symX - e.ClipRectangle.Location.X - Padding / 2, 
+									symBaseY - e.ClipRectangle.Location.Y - Padding / 2);
 						// The threshold label may differ in height from the first label, so its
 						// text offset is recomputed.
 						symbolColorVertOffset = Math.Max((SymbolSize - _WriterAreas[i].Size.Height) / 2, 0);
@@ -662,8 +662,8 @@ namespace PieChartRegion
 					// current background.
 					_WriterAreas[i].TextColor = usedColor;
 					_WriterAreas[i].Location = new Point(
-						(int)(txtX - e.ClipRectangle.Location.X),
-						(int)(symBaseY - e.ClipRectangle.Location.Y + symbolColorVertOffset));
+						txtX - e.ClipRectangle.Location.X,
+						symBaseY - e.ClipRectangle.Location.Y + symbolColorVertOffset);
 
 					_WriterAreas[i].OnPaint(e);
 
@@ -701,15 +701,15 @@ namespace PieChartRegion
 						Parent.PieSeries[0].PieSlices[dataItemIdx].Entry == null)
 					{
 						_ThresholdLocation = new Point(
-									(int)(symX - e.ClipRectangle.Location.X - Padding / 2), 
-									(int)(symBaseY - e.ClipRectangle.Location.Y - Padding / 2));
+									symX - e.ClipRectangle.Location.X - Padding / 2, 
+									symBaseY - e.ClipRectangle.Location.Y - Padding / 2);
 						symbolColorVertOffset = Math.Max((SymbolSize - _WriterAreas[i].Size.Height) / 2, 0);
 					}
 
 					_WriterAreas[i].TextColor = usedColor;
 					_WriterAreas[i].Location = new Point(
-						(int)(txtX - e.ClipRectangle.Location.X),
-						(int)(symBaseY - e.ClipRectangle.Location.Y + symbolColorVertOffset));
+						txtX - e.ClipRectangle.Location.X,
+						symBaseY - e.ClipRectangle.Location.Y + symbolColorVertOffset);
 
 					_WriterAreas[i].OnPaint(e);
 
