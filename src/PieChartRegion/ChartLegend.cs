@@ -369,7 +369,7 @@ namespace PieChartRegion
 
 			if(Parent.PieSeries.Count==0) return;
 
-			List<WriterManager.WriterArea> list = new List<WriterManager.WriterArea>();
+			List<WriterManager.WriterArea> writerAreas = new List<WriterManager.WriterArea>();
 			// With one series there is one entry per slice. Slices whose Entry has a Transparent
 			// UserColor get no entry. The threshold slice has a null Entry, so it is always kept.
 			// With several series there is one entry per series.
@@ -378,9 +378,9 @@ namespace PieChartRegion
 																Parent.PieSeries[0].PieSlices[i].Entry.UserColor == Color.Transparent)
 					continue;
 				else
-					list.Add(CreateWriterArea(i));
+					writerAreas.Add(CreateWriterArea(i));
 
-			_WriterAreas = list.ToArray();
+			_WriterAreas = writerAreas.ToArray();
             // The sizes depend on the label sizes, so they must be recomputed after the areas are
             // rebuilt.
             UpdateGlobalSizes();
@@ -610,7 +610,7 @@ namespace PieChartRegion
             int numPerSplitRow = SplitEvery == 0 ? _WriterAreas.Length : Math.Min(SplitEvery, _WriterAreas.Length);
             // Pushes the text down to the symbol's centre when the symbol is taller than the text.
             // DrawSymbol handles the opposite case.
-            int symbolColorVertOffset = Math.Max((SymbolSize - _WriterAreas[0].Size.Height) / 2, 0);
+            int textVertOffset = Math.Max((SymbolSize - _WriterAreas[0].Size.Height) / 2, 0);
             Color usedColor = TextColor;
 
             if (TextColorType == ForeColorTypes.Auto)
@@ -655,7 +655,7 @@ namespace PieChartRegion
 									symBaseY - e.ClipRectangle.Location.Y - Padding / 2);
 						// The threshold label may differ in height from the first label, so its
 						// text offset is recomputed.
-						symbolColorVertOffset = Math.Max((SymbolSize - _WriterAreas[i].Size.Height) / 2, 0);
+						textVertOffset = Math.Max((SymbolSize - _WriterAreas[i].Size.Height) / 2, 0);
 					}
 
 					// The colour is set on every paint because the automatic colour depends on the
@@ -663,7 +663,7 @@ namespace PieChartRegion
 					_WriterAreas[i].TextColor = usedColor;
 					_WriterAreas[i].Location = new Point(
 						txtX - e.ClipRectangle.Location.X,
-						symBaseY - e.ClipRectangle.Location.Y + symbolColorVertOffset);
+						symBaseY - e.ClipRectangle.Location.Y + textVertOffset);
 
 					_WriterAreas[i].OnPaint(e);
 
@@ -703,13 +703,13 @@ namespace PieChartRegion
 						_ThresholdLocation = new Point(
 									symX - e.ClipRectangle.Location.X - Padding / 2, 
 									symBaseY - e.ClipRectangle.Location.Y - Padding / 2);
-						symbolColorVertOffset = Math.Max((SymbolSize - _WriterAreas[i].Size.Height) / 2, 0);
+						textVertOffset = Math.Max((SymbolSize - _WriterAreas[i].Size.Height) / 2, 0);
 					}
 
 					_WriterAreas[i].TextColor = usedColor;
 					_WriterAreas[i].Location = new Point(
 						txtX - e.ClipRectangle.Location.X,
-						symBaseY - e.ClipRectangle.Location.Y + symbolColorVertOffset);
+						symBaseY - e.ClipRectangle.Location.Y + textVertOffset);
 
 					_WriterAreas[i].OnPaint(e);
 
@@ -826,8 +826,8 @@ namespace PieChartRegion
 
 			// Shrinks the symbol by the outline width, 1 px or 2 px for symbols of 16 px and up,
 			// so the outline stays inside SymbolSize.
-			int inc = SymbolSize < 16 ? 1 : 2;
-			Rectangle bounds = new Rectangle(X, Y + vertOffset, SymbolSize - inc, SymbolSize - inc);
+			int outlineWidth = SymbolSize < 16 ? 1 : 2;
+			Rectangle bounds = new Rectangle(X, Y + vertOffset, SymbolSize - outlineWidth, SymbolSize - outlineWidth);
 
             // The gradient and anti-aliasing below need the underlying System.Drawing Graphics.
             Graphics g = e.Graphics.Unwrap<Graphics>();
@@ -857,7 +857,7 @@ namespace PieChartRegion
 				Brush brush = new SolidBrush(colors[0]);
 				Brush brushLinGrad = new LinearGradientBrush(bounds, Color.Black, Color.White, 0f);
 				// A faint translucent outline, so the blended fill stays visible.
-				Pen pen = new Pen(Color.FromArgb(50, 0, 0, 0), inc);
+				Pen pen = new Pen(Color.FromArgb(50, 0, 0, 0), outlineWidth);
 
 				ColorBlend colorBlend = new ColorBlend();
 
@@ -919,7 +919,7 @@ namespace PieChartRegion
 
                 // The outline is a darker shade of the slice's base colour, while the fill uses
                 // the slice's fill colour.
-                pen = new Pen(ChartThemes.Darken(Parent.PieSeries[0].PieSlices[index].BaseColor, 30), inc);
+                pen = new Pen(ChartThemes.Darken(Parent.PieSeries[0].PieSlices[index].BaseColor, 30), outlineWidth);
 
 				if (SymbolShape == SymbolShapes.Circle)
 				{
