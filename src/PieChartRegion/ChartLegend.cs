@@ -33,7 +33,7 @@ using GraphicsTransform		= SMath.Drawing.GraphicsTransform;
 namespace PieChartRegion
 {
 	/// <summary>
-	/// Real implementation of ChartLegend.
+	/// Chart legend: one item per slice, or one per series when there are several series.
 	/// </summary>
 	public class ChartLegend
 	{
