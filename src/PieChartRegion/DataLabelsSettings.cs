@@ -244,11 +244,11 @@ namespace PieChartRegion
             LeaderLinesColor = labelsSettings.LeaderLinesColor;
             LeaderLinesThickness = labelsSettings.LeaderLinesThickness;
             LeaderLinesLandingLength = labelsSettings.LeaderLinesLandingLength;
-            LeaderLinesOffsetRatio = (float)labelsSettings.LeaderLinesOffsetRatio;
-            LabelLocationRatio = (float)labelsSettings.LabelLocationRatio;
-            LabelElevationRatio = (float)labelsSettings.LabelElevationRatio;
+            LeaderLinesOffsetRatio = labelsSettings.LeaderLinesOffsetRatio;
+            LabelLocationRatio = labelsSettings.LabelLocationRatio;
+            LabelElevationRatio = labelsSettings.LabelElevationRatio;
             VerticalPosition = labelsSettings.VerticalPosition;
-            Threshold = (double)labelsSettings.Threshold;
+            Threshold = labelsSettings.Threshold;
             ThresholdOnPercents = labelsSettings.ThresholdOnPercents;
             // Focus is never copied; a copy always starts unfocused.
             Focused = false;
