@@ -262,32 +262,32 @@ namespace PieChartRegion
             // The editor is drawn only when there is at least one series.
             if (Parent.PieSeries.Count == 0) return; // No data
 
-            WriterManager.WriterArea dataWriterArea = IsThresholdClicked ? ThresholdWriterArea : DataWriterArea;
+            WriterManager.WriterArea editWriterArea = IsThresholdClicked ? ThresholdWriterArea : DataWriterArea;
 
             // Centers the text in the clip rectangle. The border and padding are added around it,
             // on each side.
-            int x = Convert.ToInt32((e.ClipRectangle.Width - dataWriterArea.Width) / 2);
-            int y = Convert.ToInt32((e.ClipRectangle.Height - dataWriterArea.Height) / 2);
+            int x = Convert.ToInt32((e.ClipRectangle.Width - editWriterArea.Width) / 2);
+            int y = Convert.ToInt32((e.ClipRectangle.Height - editWriterArea.Height) / 2);
 
             // Example: BorderSize 1 and Padding 3 around text 50 wide gives a frame 2*(1+3)+50 =
             // 58 wide.
-            int width = (2 * (BorderSize + Padding) + dataWriterArea.Width);
-            int height = (2 * (BorderSize + Padding) + dataWriterArea.Height);
+            int width = (2 * (BorderSize + Padding) + editWriterArea.Width);
+            int height = (2 * (BorderSize + Padding) + editWriterArea.Height);
 
-            float lefttext = e.ClipRectangle.Location.X + x - Padding - BorderSize;
-            float tattext = e.ClipRectangle.Location.Y + y - Padding - BorderSize;
+            float left = e.ClipRectangle.Location.X + x - Padding - BorderSize;
+            float top = e.ClipRectangle.Location.Y + y - Padding - BorderSize;
 
-            // Stored without the clip origin, unlike lefttext and tattext, so hit tests use
+            // Stored without the clip origin, unlike left and top, so hit tests use
             // coordinates relative to the clip rectangle.
             _EditBounds = new Rectangle(x - Padding - BorderSize, y - Padding - BorderSize, width, height);
 
-            e.Graphics.FillRectangle(ColorBrushes.White, lefttext, tattext, width, height);
+            e.Graphics.FillRectangle(ColorBrushes.White, left, top, width, height);
             ColorPen EditBorderPen = new ColorPen(Color.Black, BorderSize);
             // Width and height are reduced by 1 so the outline stays inside the filled area.
-            e.Graphics.DrawRectangle(EditBorderPen, lefttext, tattext, width - 1, height - 1);
+            e.Graphics.DrawRectangle(EditBorderPen, left, top, width - 1, height - 1);
 
-            dataWriterArea.Location = new Point(x, y);
-            dataWriterArea.OnPaint(e);
+            editWriterArea.Location = new Point(x, y);
+            editWriterArea.OnPaint(e);
 
             if (Focused)
             {
@@ -295,7 +295,7 @@ namespace PieChartRegion
                 EditLabelFocusedPen.DashStyle = StrokeStyle.Dash;
                 // A white solid pass is drawn first, then the dash over it, so the gaps in the
                 // dash read as white on any background.
-                RectangleF FocusRect = new RectangleF(lefttext - 2, tattext - 2, width + 3, height + 3);
+                RectangleF FocusRect = new RectangleF(left - 2, top - 2, width + 3, height + 3);
                 e.Graphics.DrawRectangle(ColorPens.White, FocusRect.X, FocusRect.Y, FocusRect.Width, FocusRect.Height);
                 e.Graphics.DrawRectangle(EditLabelFocusedPen, FocusRect.X, FocusRect.Y, FocusRect.Width, FocusRect.Height);
             }
@@ -331,10 +331,10 @@ namespace PieChartRegion
 
             // The border attribute must be "<n>px <color> <type>". A missing part throws
             // IndexOutOfRange.
-            string[] w = reader.GetAttribute("border").Split(new char[] { ' ' });
-            BorderSize = int.Parse(w[0].Replace("px", ""));
-            BorderColor = System.Drawing.ColorTranslator.FromHtml(w[1]);
-            BorderColorType = (BorderColorTypes)Enum.Parse(typeof(BorderColorTypes), w[2], true);
+            string[] border = reader.GetAttribute("border").Split(new char[] { ' ' });
+            BorderSize = int.Parse(border[0].Replace("px", ""));
+            BorderColor = System.Drawing.ColorTranslator.FromHtml(border[1]);
+            BorderColorType = (BorderColorTypes)Enum.Parse(typeof(BorderColorTypes), border[2], true);
 
             Padding = int.Parse(reader.GetAttribute("padding").Replace("px", ""));
             VerticalPosition = (VerticalPositions)Enum.Parse(typeof(VerticalPositions), reader.GetAttribute("verticalPosition"), true);
