@@ -72,8 +72,8 @@ namespace PieChartRegion
                 else if (themeInfo.Name.Replace(" ", "").Equals("ColorWheel", StringComparison.InvariantCultureIgnoreCase))
                     return ColorFromHSV(((double)index / (double)total) * 360, 1, 1);
             // Unknown themes, and HSL themes with no random part, fall back to random pastels.
-            var theme2 = (ThemeHSL)Themes.Find(x => x.Name == "Pastels (default)");
-            return ColorFromHSL(Random.NextDouble() * 360, theme2.Saturation, theme2.Lightness);
+            var defaultTheme = (ThemeHSL)Themes.Find(x => x.Name == "Pastels (default)");
+            return ColorFromHSL(Random.NextDouble() * 360, defaultTheme.Saturation, defaultTheme.Lightness);
         }
 
         /// <summary>
@@ -85,8 +85,8 @@ namespace PieChartRegion
             //there are 2 parts in the serialized string: type and values
             if (splitted.Length == 2)
             {
-                string part1 = splitted[0].Trim(' ').Replace(" ", "").ToLowerInvariant();
-                if (part1.Equals("custom(monochrome)") || part1.Equals("custom(random)"))
+                string themeName = splitted[0].Trim(' ').Replace(" ", "").ToLowerInvariant();
+                if (themeName.Equals("custom(monochrome)") || themeName.Equals("custom(random)"))
                 {
                     //custom theme
                     splitted[1] = splitted[1].Trim(' ');
