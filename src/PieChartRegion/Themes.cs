@@ -70,7 +70,7 @@ namespace PieChartRegion
                         return ColorFromHSL(theme.Hue, randomValue, theme.Lightness);
                 }
                 else if (themeInfo.Name.Replace(" ", "").Equals("ColorWheel", StringComparison.InvariantCultureIgnoreCase))
-                    return ColorFromHSV(((double)index / (double)total) * 360, 1, 1);
+                    return ColorFromHSV(((double)index / total) * 360, 1, 1);
             // Unknown themes, and HSL themes with no random part, fall back to random pastels.
             var defaultTheme = (ThemeHSL)Themes.Find(x => x.Name == "Pastels (default)");
             return ColorFromHSL(Random.NextDouble() * 360, defaultTheme.Saturation, defaultTheme.Lightness);
