@@ -90,7 +90,7 @@ namespace PieChartRegion.Settings
             // Showing or hiding the label changes the chart's layout, so sizes are recalculated
             // and not just repainted.
             RegionPreview.Parent.UpdateSizes(false);
-            ((RegionBase)RegionPreview.Parent).Invalidate();
+            RegionPreview.Parent.Invalidate();
         }
 
         void ComboBoxPositionSelectedIndexChanged(object sender, EventArgs e)
@@ -99,7 +99,7 @@ namespace PieChartRegion.Settings
             // existing vertical flags are kept, so for example TopLeft with Right chosen becomes
             // TopRight.
             RegionPreview.Position = (Positions)Enum.Parse(typeof(Positions), comboBoxPosition.SelectedItem.ToString().Replace(" ", ""), true) | (RegionPreview.Position & Positions.Vertical);
-            ((RegionBase)RegionPreview.Parent).Invalidate();
+            RegionPreview.Parent.Invalidate();
         }
 
         void ComboBoxBgColorSelectedIndexChanged(object sender, EventArgs e)
@@ -107,7 +107,7 @@ namespace PieChartRegion.Settings
             RegionPreview.BackgroundColorType = (BackColorTypes)comboBoxBgColor.SelectedIndex;
             // The colour button is usable only for Custom, index 1.
             buttonBgColor.Enabled = comboBoxBgColor.SelectedIndex == 1;
-            ((RegionBase)RegionPreview.Parent).Invalidate();
+            RegionPreview.Parent.Invalidate();
         }
 
         void ButtonBgColorClick(object sender, EventArgs e)
@@ -120,7 +120,7 @@ namespace PieChartRegion.Settings
             {
                 buttonBgColor.BackColor		= dialog.Color;
                 RegionPreview.BackgroundColor	= dialog.Color;
-                ((RegionBase)RegionPreview.Parent).Invalidate();
+                RegionPreview.Parent.Invalidate();
             }
         }
 
@@ -128,7 +128,7 @@ namespace PieChartRegion.Settings
         {
             RegionPreview.TextColorType = (ForeColorTypes)comboBoxTextColor.SelectedIndex;
             buttonTextColor.Enabled = comboBoxTextColor.SelectedIndex == 1;
-            ((RegionBase)RegionPreview.Parent).Invalidate();
+            RegionPreview.Parent.Invalidate();
         }
 
         void ButtonTextColorClick(object sender, EventArgs e)
@@ -141,7 +141,7 @@ namespace PieChartRegion.Settings
             {
                 buttonTextColor.BackColor = dialog.Color;
                 RegionPreview.TextColor = dialog.Color;
-                ((RegionBase)RegionPreview.Parent).Invalidate();
+                RegionPreview.Parent.Invalidate();
             }
         }
 
@@ -151,7 +151,7 @@ namespace PieChartRegion.Settings
             // colour lists.
             buttonBorderColor.Enabled = comboBoxBorderColor.SelectedIndex == 2;
             RegionPreview.BorderColorType = (BorderColorTypes)comboBoxBorderColor.SelectedIndex;
-            ((RegionBase)RegionPreview.Parent).Invalidate();
+            RegionPreview.Parent.Invalidate();
         }
 
         void ButtonBorderColorClick(object sender, EventArgs e)
@@ -164,7 +164,7 @@ namespace PieChartRegion.Settings
             {
                 buttonBorderColor.BackColor = dialog.Color;
                 RegionPreview.BorderColor = dialog.Color;
-                ((RegionBase)RegionPreview.Parent).Invalidate();
+                RegionPreview.Parent.Invalidate();
             }
         }
 
@@ -175,7 +175,7 @@ namespace PieChartRegion.Settings
             // parent lays out again.
             RegionPreview.CalculateSize();
             RegionPreview.Parent.UpdateSizes(false);
-            ((RegionBase)RegionPreview.Parent).Invalidate();
+            RegionPreview.Parent.Invalidate();
         }
 
         void NumericUpDownExPaddingValueChanged(object sender, EventArgs e)
@@ -184,7 +184,7 @@ namespace PieChartRegion.Settings
             RegionPreview.Padding = (int)numericUpDownExPadding.Value;
             RegionPreview.CalculateSize();
             RegionPreview.Parent.UpdateSizes(false);
-            ((RegionBase)RegionPreview.Parent).Invalidate();
+            RegionPreview.Parent.Invalidate();
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace PieChartRegion.Settings {
 			}
 			RegionPreview.Visible = checkBoxShow.Checked;
 			RegionPreview.Parent.UpdateSizes(false);
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void NumericUpDownExLocationValueChanged(object sender, System.EventArgs e) {
@@ -91,7 +91,7 @@ namespace PieChartRegion.Settings {
 			// input of 100 gives 0.99, not 1.0.
 			if (RegionPreview.LabelLocationRatio < 1f) {
 				RegionPreview.LabelLocationRatio = (float)System.Math.Min(0.99, (double)numericUpDownExLocation.Value / 100d);
-				((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+				RegionPreview.Parent.Invalidate();
 				return;
 			}
 			// An offset of 50 gives 1.5. The minimum of 0 keeps the ratio at 1 or more, so the
@@ -100,7 +100,7 @@ namespace PieChartRegion.Settings {
 			// An outer offset changes the space the chart needs, so sizes are recomputed. The
 			// inner branch only redraws.
 			RegionPreview.Parent.UpdateSizes(false);
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void ComboBoxBgColorSelectedIndexChanged(object sender, System.EventArgs e) {
@@ -110,7 +110,7 @@ namespace PieChartRegion.Settings {
 			comboBoxBorderColor.Enabled = comboBoxBgColor.SelectedIndex > 0;
 			buttonBorderColor.Enabled = comboBoxBgColor.SelectedIndex > 0 && comboBoxBorderColor.SelectedIndex == 2;
 			RegionPreview.BackgroundColorType = (DataLabelsSettings.BackColorTypes)comboBoxBgColor.SelectedIndex;
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		/// <summary>
@@ -126,14 +126,14 @@ namespace PieChartRegion.Settings {
 			if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 				buttonBgColor.BackColor = dialog.Color;
 				RegionPreview.BackgroundColor = dialog.Color;
-				((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+				RegionPreview.Parent.Invalidate();
 			}
 		}
 
 		private void ComboBoxTextColorSelectedIndexChanged(object sender, System.EventArgs e) {
 			buttonTextColor.Enabled = comboBoxTextColor.SelectedIndex == 1;
 			RegionPreview.TextColorType = (DataLabelsSettings.ForeColorTypes)comboBoxTextColor.SelectedIndex;
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void ButtonTextColorClick(object sender, System.EventArgs e) {
@@ -145,7 +145,7 @@ namespace PieChartRegion.Settings {
 			if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 				buttonTextColor.BackColor = dialog.Color;
 				RegionPreview.TextColor = dialog.Color;
-				((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+				RegionPreview.Parent.Invalidate();
 			}
 		}
 
@@ -154,7 +154,7 @@ namespace PieChartRegion.Settings {
 			// agree whichever changes last.
 			buttonBorderColor.Enabled = comboBoxBorderColor.SelectedIndex == 2 && comboBoxBgColor.SelectedIndex > 0;
 			RegionPreview.BorderColorType = (DataLabelsSettings.BorderColorTypes)comboBoxBorderColor.SelectedIndex;
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void ButtonBorderColorClick(object sender, System.EventArgs e) {
@@ -166,7 +166,7 @@ namespace PieChartRegion.Settings {
 			if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 				buttonBorderColor.BackColor = dialog.Color;
 				RegionPreview.BorderColor = dialog.Color;
-				((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+				RegionPreview.Parent.Invalidate();
 			}
 		}
 
@@ -184,7 +184,7 @@ namespace PieChartRegion.Settings {
 					RegionPreview.Parent.PieSeries[i].OuterLabels.UpdateTextLayout();
 				}
 			}
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		/// <summary>
@@ -198,7 +198,7 @@ namespace PieChartRegion.Settings {
 			}
 			RegionPreview.VerticalPosition = (DataLabelsSettings.VerticalPositions)comboBoxVerticalPosition.SelectedIndex;
 			RegionPreview.Parent.UpdateSizes(false);
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void ComboBoxLeaderLineSelectedIndexChanged(object sender, System.EventArgs e) {
@@ -208,7 +208,7 @@ namespace PieChartRegion.Settings {
 			// Index 2 is "Custom" in the None/Auto/Custom/Inherit list.
 			buttonLeaderLine.Enabled = comboBoxLeaderLine.SelectedIndex == 2;
 			RegionPreview.LeaderLinesColorType = (DataLabelsSettings.BorderColorTypes)comboBoxLeaderLine.SelectedIndex;
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void ButtonLeaderLineClick(object sender, System.EventArgs e) {
@@ -223,7 +223,7 @@ namespace PieChartRegion.Settings {
 			if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 				buttonLeaderLine.BackColor = dialog.Color;
 				RegionPreview.LeaderLinesColor = dialog.Color;
-				((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+				RegionPreview.Parent.Invalidate();
 			}
 		}
 
@@ -231,13 +231,13 @@ namespace PieChartRegion.Settings {
 			// The value is truncated to whole pixels.
 			RegionPreview.LeaderLinesLandingLength = (int)numericUpDownExLanding.Value;
 			RegionPreview.Parent.UpdateSizes(false);
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void NumericUpDownExAnchorValueChanged(object sender, System.EventArgs e) {
 			// The box steps by 5, so 25 gives a ratio of 0.25.
 			RegionPreview.LeaderLinesOffsetRatio = (float)(numericUpDownExAnchor.Value / new decimal(100));
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		private void NumericUpDownExElevationValueChanged(object sender, System.EventArgs e) {
@@ -245,7 +245,7 @@ namespace PieChartRegion.Settings {
 			// extent, so sizes are recomputed.
 			RegionPreview.LabelElevationRatio = (float)(numericUpDownExElevation.Value / new decimal(100));
 			RegionPreview.Parent.UpdateSizes(false);
-			((SMath.Controls.RegionBase)RegionPreview.Parent).Invalidate();
+			RegionPreview.Parent.Invalidate();
 		}
 
 		/// <summary>
