@@ -55,7 +55,7 @@ namespace PieChartRegion.Settings {
 			comboBoxVerticalPosition.SelectedIndex = (int)labels.VerticalPosition;
 			comboBoxLeaderLine.SelectedIndex = (int)labels.LeaderLinesColorType;
 			buttonLeaderLine.BackColor = labels.LeaderLinesColor;
-			numericUpDownExLanding.Value = (decimal)labels.LeaderLinesLandingLength;
+			numericUpDownExLanding.Value = labels.LeaderLinesLandingLength;
 			numericUpDownExAnchor.Value = (decimal)(labels.LeaderLinesOffsetRatio * 100f);
 			numericUpDownExElevation.Value = (decimal)(labels.LabelElevationRatio * 100f);
 		}

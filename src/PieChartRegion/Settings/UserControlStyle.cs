@@ -25,10 +25,10 @@ namespace PieChartRegion.Settings
             this.comboBoxTheme.SelectedItem = canvas.Theme;
 
             this.comboBoxBorderColorStyle.SelectedIndex = (int)canvas.EdgeColorType;
-            this.numericUpDownExBorder.Value = (decimal)canvas.EdgeThickness;
+            this.numericUpDownExBorder.Value = canvas.EdgeThickness;
 
             this.comboBoxFillColorStyle.SelectedIndex = (int)canvas.FillColorType;
-            this.numericUpDownOpacity.Value = (decimal)canvas.FillOpacity;
+            this.numericUpDownOpacity.Value = canvas.FillOpacity;
             // The canvas stores the rim as a ratio and the control shows a percentage, so 0.05
             // appears as 5 %.
             this.numericUpDownExRimSize.Value = (decimal)(canvas.RimDecorationRatio*100);
