@@ -85,7 +85,7 @@ namespace PieChartRegion
 
 			// When no chart element is focused, the menu offers export and settings. Otherwise it
 			// offers text-editing items.
-			if (!((PieChartRegion)context.CurrentRegions[0]).ObjectsFocused)
+			if (!reg.ObjectsFocused)
 			{
 				MenuButton miExport = new MenuButton(context.SessionProfile.CurrentLanguage.StringsGUI[76]);
 				miExport.AppendChild("Save as...", new ButtonAction(Export));
@@ -213,9 +213,9 @@ namespace PieChartRegion
 			{
 				// The extension is lowercased. Any unlisted extension, including none, is saved as
 				// PNG.
-				string fileName = Path.GetExtension(args.DialogPath).ToLower();
+				string extension = Path.GetExtension(args.DialogPath).ToLower();
 				using(Image img = pieRegion.DrawToBitmap().Unwrap<Bitmap>())
-				switch(fileName)
+				switch(extension)
 				{
 					default:
 						img.Save(args.DialogPath, ImageFormat.Png);

@@ -39,28 +39,25 @@ namespace PieChartRegion
 
         public WriterArea CreateWriterArea(int index, SessionProfile sessionProfile)
         {
-            var sliceLabelSettings = _SliceLabelSettings;
-            var series = sliceLabelSettings.Parent.PieSeries[_SeriesIndex];
+            var series = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex];
 
             var wa = new WriterArea(sessionProfile);
 
             var category = "Pie Chart";
-            var format1 = Tools.NumberFormats;
 
             wa.FieldDictionary.AddEntry(new FieldDictionaryEntry(
                 category,
                 "DataValue",
-                format1,
+                Tools.NumberFormats,
                 true,
                 format => series.PieSlices[index].Value
                     .ToString(format, CultureInfo.InvariantCulture)));
 
 
-            var format2 = Tools.NumberFormatsPercent;
             wa.FieldDictionary.AddEntry(new FieldDictionaryEntry(
                 category,
                 "DataPercent",
-                format2,
+                Tools.NumberFormatsPercent,
                 true,
                 format => string.Format(CultureInfo.InvariantCulture, string.Format("{{0:{0}}}%", format), series.PieSlices[index].Percent * 100)));
 
@@ -113,18 +110,18 @@ namespace PieChartRegion
 
             // The arrays are rebuilt here because the slice count may have changed since
             // construction.
-            var seriesCnt = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex].PieSlices.Count;
+            var sliceCount = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex].PieSlices.Count;
 
-            _Rectangles = new Rectangle[seriesCnt];
-            _WriterAreas = new WriterArea[seriesCnt];
-            _LeftOriented = new bool?[seriesCnt];
+            _Rectangles = new Rectangle[sliceCount];
+            _WriterAreas = new WriterArea[sliceCount];
+            _LeftOriented = new bool?[sliceCount];
 
             // Widths and heights start at 6, so the measured maximum never drops below 6 pixels,
             // even with no slices.
             int textWidth = 6;
             int textHeight = 6;
 
-            for (int i = 0; i < seriesCnt; i++)
+            for (int i = 0; i < sliceCount; i++)
             {
                 _WriterAreas[i] = CreateWriterArea(i, sessionProfile);
                 textWidth = Math.Max(_WriterAreas[i].Size.Width, textWidth);
@@ -135,8 +132,8 @@ namespace PieChartRegion
 
             // The full label size adds border and padding on both sides. Example: text 40 wide,
             // border 1, padding 2 gives 46.
-            _MaxLabelWidth = (int)(textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
-            _MaxLabelHeight = (int)(textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
+            _MaxLabelWidth = textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
+            _MaxLabelHeight = textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
         }
 
         /// <summary>
@@ -146,7 +143,7 @@ namespace PieChartRegion
         /// <param name="index">Pie slice index to completed rectangle array.</param>
         public void PaintLabels(PaintEventOptions e, int index)
         {
-            var g = (Graphics)e.Graphics.Unwrap<Graphics>();
+            var g = e.Graphics.Unwrap<Graphics>();
 
             var pieCanvas = _SliceLabelSettings.Parent;
             var series = _SliceLabelSettings.Parent.PieSeries[_SeriesIndex];
@@ -164,7 +161,7 @@ namespace PieChartRegion
             var oldTextRendering = g.TextRenderingHint;
 
             var center = series.PieSlices[index].CenterPoint;
-            var orientator = series.PieSlices[index].OrientationPoint;
+            var orientation = series.PieSlices[index].OrientationPoint;
 
             var backColor = Color.Transparent;
 
@@ -197,7 +194,7 @@ namespace PieChartRegion
                                 : backColor;
                         else
                             hintColor = pieCanvas.BackgroundColorType == CanvasColorTypes.Transparent
-                                ? ((RegionBase)pieCanvas).BackColor
+                                ? pieCanvas.BackColor
                                 : pieCanvas.BackgroundColor;
 
                         borderColor = ChartThemes.AutoTextColor(hintColor, 160);
@@ -222,7 +219,7 @@ namespace PieChartRegion
                                 hintColor = series.PieSlices[index].FillColor;
                             else
                                 hintColor = pieCanvas.BackgroundColorType == CanvasColorTypes.Transparent
-                                    ? ((RegionBase)pieCanvas).BackColor
+                                    ? pieCanvas.BackColor
                                     : pieCanvas.BackgroundColor;
 
                         _WriterAreas[index].TextColor = ChartThemes.AutoTextColor(hintColor, 160);
@@ -271,8 +268,8 @@ namespace PieChartRegion
                     ratio = 1 + (1 - series.PieSlices[index].BottomHoleBox.Width / series.PieSlices[index].BottomBox.Width) * (_SliceLabelSettings.LabelLocationRatio - 1);
                 }
 
-                float positionX = center.X + ratio * (orientator.X - center.X) - _WriterAreas[index].Width / 2;
-                float positionY = center.Y + ratio * (orientator.Y - center.Y) - _WriterAreas[index].Height / 2;
+                float positionX = center.X + ratio * (orientation.X - center.X) - _WriterAreas[index].Width / 2;
+                float positionY = center.Y + ratio * (orientation.Y - center.Y) - _WriterAreas[index].Height / 2;
 
                 positionX += 1;
                 positionY += 1;
@@ -282,19 +279,19 @@ namespace PieChartRegion
                     // The background circle's diameter is the text diagonal, so the whole text
                     // rectangle fits inside it. Example: text of 30 by 40 gives a circle 50
                     // across.
-                    var l = (float)Math.Sqrt(Math.Pow(_WriterAreas[index].Width, 2) + Math.Pow(_WriterAreas[index].Height, 2));
+                    var diameter = (float)Math.Sqrt(Math.Pow(_WriterAreas[index].Width, 2) + Math.Pow(_WriterAreas[index].Height, 2));
 
-                    float positionXX = center.X + ratio * (orientator.X - center.X) - l / 2;
-                    float positionYY = center.Y + ratio * (orientator.Y - center.Y) - l / 2;
+                    float circleX = center.X + ratio * (orientation.X - center.X) - diameter / 2;
+                    float circleY = center.Y + ratio * (orientation.Y - center.Y) - diameter / 2;
 
                     using (Brush backgroundBrush = new SolidBrush(backColor))
-                        g.FillEllipse(backgroundBrush, positionXX, positionYY, l, l);
+                        g.FillEllipse(backgroundBrush, circleX, circleY, diameter, diameter);
 
                     if (_SliceLabelSettings.BorderColorType != DataLabelsSettings.BorderColorTypes.None && _SliceLabelSettings.BorderSize > 0)
                         using (Pen borderPen = new Pen(ChartThemes.Darken(borderColor, 30), _SliceLabelSettings.BorderSize))
                         {
-                            g.DrawEllipse(borderPen, positionXX, positionYY, l, l);
-                            g.DrawEllipse(borderPen, positionXX, positionYY, l, l);
+                            g.DrawEllipse(borderPen, circleX, circleY, diameter, diameter);
+                            g.DrawEllipse(borderPen, circleX, circleY, diameter, diameter);
                         }
 
                 }
@@ -326,14 +323,14 @@ namespace PieChartRegion
                 {
                     _WriterAreas[index].OnPaint(e);
                     if (_SliceLabelSettings.Focused)
-                        using (Pen foucsedPen = new Pen(Color.Black, 1))
+                        using (Pen focusedPen = new Pen(Color.Black, 1))
                         {
-                            foucsedPen.DashStyle = DashStyle.Dot;
+                            focusedPen.DashStyle = DashStyle.Dot;
                             var r = new Rectangle(x - 2, y - 2, labelWidth + 3, labelHeight + 3);
 
                             g.SmoothingMode = SmoothingMode.Default;
                             g.DrawRectangle(Pens.White, r);
-                            g.DrawRectangle(foucsedPen, r);
+                            g.DrawRectangle(focusedPen, r);
 
                             g.SmoothingMode = oldSmoothingMode;
                         }
@@ -341,8 +338,8 @@ namespace PieChartRegion
             }
             else
             {
-                int textPositionX = (int)(center.X + _SliceLabelSettings.LabelLocationRatio * (orientator.X - center.X));
-                int textPositionY = (int)(center.Y + _SliceLabelSettings.LabelLocationRatio * (orientator.Y - center.Y));
+                int textPositionX = (int)(center.X + _SliceLabelSettings.LabelLocationRatio * (orientation.X - center.X));
+                int textPositionY = (int)(center.Y + _SliceLabelSettings.LabelLocationRatio * (orientation.Y - center.Y));
 
                 int positionX = textPositionX;
                 int positionY = textPositionY;
@@ -373,8 +370,8 @@ namespace PieChartRegion
                         // thickness plus the gap between that thickness and this slice's own
                         // thickness. This keeps labels of thinner rings level with those of the
                         // thickest ring.
-                        var dif = pieCanvas.PiePerspectiveTickness - series.PieSlices[index].Thickness;
-                        positionY -= (int)(pieCanvas.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio) + dif;
+                        var dif = pieCanvas.PiePerspectiveThickness - series.PieSlices[index].Thickness;
+                        positionY -= (int)(pieCanvas.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio) + dif;
                     }
                     else
                     {
@@ -415,14 +412,14 @@ namespace PieChartRegion
                 {
                     _WriterAreas[index].OnPaint(e);
                     if (_SliceLabelSettings.Focused)
-                        using (Pen foucsedPen = new Pen(Color.Black, 1))
+                        using (Pen focusedPen = new Pen(Color.Black, 1))
                         {
-                            foucsedPen.DashStyle = DashStyle.Dot;
+                            focusedPen.DashStyle = DashStyle.Dot;
                             var r = new Rectangle(positionX - 2, positionY - 2, labelWidth + 3, labelHeight + 3);
 
                             g.SmoothingMode = SmoothingMode.Default;
                             g.DrawRectangle(Pens.White, r);
-                            g.DrawRectangle(foucsedPen, r);
+                            g.DrawRectangle(focusedPen, r);
 
                             g.SmoothingMode = oldSmoothingMode;
                         }
@@ -487,9 +484,9 @@ namespace PieChartRegion
                 // at a fraction of the way out.
                 if (pieCanvas.PieSeries.Count > 1)
                 {
-                    var dif = pieCanvas.PiePerspectiveTickness - series.PieSlices[index].Thickness;
-                    textPositionY -= (int)(pieCanvas.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio) + dif;
-                    landingStartY -= (int)(pieCanvas.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio) + dif;
+                    var dif = pieCanvas.PiePerspectiveThickness - series.PieSlices[index].Thickness;
+                    textPositionY -= (int)(pieCanvas.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio) + dif;
+                    landingStartY -= (int)(pieCanvas.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio) + dif;
                     // seriesPatch starts the vertical part halfway up, so a slice drawn over
                     // another series does not get a duplicate lower segment.
                     if (seriesPatch)
@@ -513,7 +510,7 @@ namespace PieChartRegion
                     landingStartY -= (int)(series.PieSlices[index].Thickness * _SliceLabelSettings.LabelElevationRatio);
 
                     leaderPath.AddLine(startX, startY, textPositionX, textPositionY);
-                    leaderPath.AddLine(textPositionX, textPositionY, (int)landingStartX, textPositionY);
+                    leaderPath.AddLine(textPositionX, textPositionY, landingStartX, textPositionY);
                 }
 
                 var color = Color.Black;
@@ -523,7 +520,7 @@ namespace PieChartRegion
                     case DataLabelsSettings.BorderColorTypes.Auto:
                         {
                             color = ChartThemes.AutoTextColor(pieCanvas.BackgroundColorType == CanvasColorTypes.Transparent
-                                ? ((RegionBase)pieCanvas).BackColor
+                                ? pieCanvas.BackColor
                                 : pieCanvas.BackgroundColor, 160);
                             break;
                         }
@@ -605,7 +602,7 @@ namespace PieChartRegion
 
             if (_SliceLabelSettings.LabelLocationRatio > 1.0f || _SliceLabelSettings.Parent.PieSeries.Count > 1)
             {
-                height += (int)(_SliceLabelSettings.Parent.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio);
+                height += (int)(_SliceLabelSettings.Parent.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio);
             }
 
             return height;
@@ -626,11 +623,11 @@ namespace PieChartRegion
 
             // The bottom margin shrinks by the perspective thickness and the elevation, since the
             // pie depth already covers that space. The result is clamped at zero.
-            height -= _SliceLabelSettings.Parent.PiePerspectiveTickness;
+            height -= _SliceLabelSettings.Parent.PiePerspectiveThickness;
 
             if (_SliceLabelSettings.LabelLocationRatio > 1.0f || _SliceLabelSettings.Parent.PieSeries.Count > 1)
             {
-                height -= (int)(_SliceLabelSettings.Parent.PiePerspectiveTickness * _SliceLabelSettings.LabelElevationRatio);
+                height -= (int)(_SliceLabelSettings.Parent.PiePerspectiveThickness * _SliceLabelSettings.LabelElevationRatio);
             }
 
             return Math.Max(0, height);
@@ -665,8 +662,8 @@ namespace PieChartRegion
             _TextMaxWidth = textWidth;
             _TextMaxHeight = textHeight;
 
-            _MaxLabelWidth = (int)(textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
-            _MaxLabelHeight = (int)(textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding));
+            _MaxLabelWidth = textWidth + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
+            _MaxLabelHeight = textHeight + 2 * (_SliceLabelSettings.BorderSize + _SliceLabelSettings.Padding);
         }
 
         /// <summary>
