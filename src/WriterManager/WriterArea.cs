@@ -257,7 +257,7 @@ namespace WriterManager
             DisabledStyles = region.DisabledStyles;
             DisableOuterClicks = region.DisableOuterClicks;
 
-            LineSpacing = (float)region.LineSpacing;
+            LineSpacing = region.LineSpacing;
             IsExactLineSpacing = region.IsExactLineSpacing;
             LineGapPx = region.LineGapPx;
 
@@ -2141,7 +2141,7 @@ namespace WriterManager
                     }
 
                     Lines[i].HorizontalPosition = horizontalPosition;
-                    int justificationLimit = (int)((float)BaseInnerSize.Width * 0.8);
+                    int justificationLimit = (int)(BaseInnerSize.Width * 0.8);
 
                     for (int j = Lines[i].FirstGlyph; j <= Lines[i].LastGlyph; j++)
                     {
