@@ -1056,8 +1056,7 @@ namespace WriterManager
             else if (Hyperlinks.Count > 0 && SelectedObject == -1)
             {
                 int paintTarget = -2;
-                Rectangle r = Bounds;
-                if (r.Contains((int)e.Location.X, (int)e.Location.Y))
+                if (Bounds.Contains((int)e.Location.X, (int)e.Location.Y))
                 {
                     int ind = GetGlyphFromPointer((int)e.Location.X - Location.X, (int)e.Location.Y - Location.Y);
                     paintTarget = (Glyphs[ind].Object != null || ind == Lines[Glyphs[ind].Line].LastGlyph ? -1 : Glyphs[ind].LinkIndex);
@@ -1686,10 +1685,9 @@ namespace WriterManager
                     stringFormat.SetMeasurableCharacterRanges(charRange);
                     RectangleF rectf = new RectangleF(new PointF(0, 0), g.MeasureString(Glyphs[glyphIndex].Text + "#", fontMetrics.Font));
                     regionArray = g.MeasureCharacterRanges(Glyphs[glyphIndex].Text, fontMetrics.Font, rectf, stringFormat);
-                    int myWidth = 0;
                     RectangleF rect = regionArray[0].GetBounds(g);
                     regionArray[0].Dispose();
-                    return new Size(Math.Max(myWidth, (int)rect.Right - fontMetrics.WidthCorrection), fontMetrics.Font.Height);
+                    return new Size(Math.Max(0, (int)rect.Right - fontMetrics.WidthCorrection), fontMetrics.Font.Height);
                 }
             }
         }
