@@ -300,7 +300,7 @@ namespace WriterManager
 
             DoubleClick = new Timer();
             DoubleClick.Interval = 300;
-            DoubleClick.Elapsed += new ElapsedEventHandler(DoubleCLickElapsed);
+            DoubleClick.Elapsed += new ElapsedEventHandler(DoubleClickElapsed);
 
             CaretBlink = new Timer();
             CaretBlink.Interval = 600;
@@ -5388,7 +5388,7 @@ namespace WriterManager
             }
         }
 
-        void DoubleCLickElapsed(object myObject, EventArgs myEventArgs)
+        void DoubleClickElapsed(object myObject, EventArgs myEventArgs)
         {
             DoubleClick.Stop();
         }
