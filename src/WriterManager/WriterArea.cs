@@ -4543,7 +4543,7 @@ namespace WriterManager
         internal void ChangeHyperlinkDialog()
         {
             int oldLength = SelectionLength;
-            bool oldCaretVisible = HideCaret;
+            bool oldHideCaret = HideCaret;
 
             if (SelectionLength == 0)
             {
@@ -4619,7 +4619,7 @@ namespace WriterManager
                 {
                     SelectNone();
                 }
-                HideCaret = oldCaretVisible;
+                HideCaret = oldHideCaret;
             }
             OnWriterAreaChanged("Hyperlink");
             CaretBlink.Start();
