@@ -2660,7 +2660,7 @@ namespace WriterManager
                 return string.Empty;
             }
 
-            Glyph lastGlyph = new Glyph("", 0, 0, 1, Alignments, Indent);
+            Glyph mainGlyph = new Glyph("", 0, 0, 1, Alignments, Indent);
 
             StringBuilder mainStyle = new StringBuilder();
             mainStyle.AppendFormat(CultureInfo.InvariantCulture, "font-family: '{0}'; font-size: {1}pt; ", FontTypes[0].FontFamily, FontTypes[0].SizeInPoints);
@@ -2795,15 +2795,15 @@ namespace WriterManager
             }
             tags.Push(@"div");
 
-            Glyph caretGlyph = lastGlyph.Clone();
+            Glyph caretGlyph = mainGlyph.Clone();
 
             if (Glyphs[start].IsNewLine)
             {
                 sb.Append(@"&nbsp;");
             }
-            else if (lastGlyph.LinkIndex != -1)
+            else if (mainGlyph.LinkIndex != -1)
             {
-                string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
+                string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[mainGlyph.LinkIndex]));
                 sb.AppendFormat(@"<{0}>", tag);
                 tags.Push(tag);
             }
@@ -2905,9 +2905,9 @@ namespace WriterManager
 
                     if (!Glyphs[i + 1].IsNewLine && i + 1 != Glyphs.Count - 1)
                     {
-                        if (lastGlyph.LinkIndex != -1)
+                        if (mainGlyph.LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[mainGlyph.LinkIndex]));
                             sb.AppendFormat(@"<{0}>", tag);
                             tags.Push(tag);
                         }
@@ -2917,7 +2917,7 @@ namespace WriterManager
                         sb.Append(@"&nbsp;");
                     }
 
-                    caretGlyph = lastGlyph.Clone();
+                    caretGlyph = mainGlyph.Clone();
                 }
                 else
                 {
@@ -2937,7 +2937,7 @@ namespace WriterManager
                             openingTags.Add(tag);
                         }
                     }
-                    if (Glyphs[i].Subscript != caretGlyph.Subscript && !lastGlyph.Subscript)
+                    if (Glyphs[i].Subscript != caretGlyph.Subscript && !mainGlyph.Subscript)
                     {
                         if (caretGlyph.Subscript)
                         {
@@ -2948,7 +2948,7 @@ namespace WriterManager
                             openingTags.Add(@"sub");
                         }
                     }
-                    if (Glyphs[i].Superscript != caretGlyph.Superscript && !lastGlyph.Superscript)
+                    if (Glyphs[i].Superscript != caretGlyph.Superscript && !mainGlyph.Superscript)
                     {
                         if (caretGlyph.Superscript)
                         {
@@ -2959,7 +2959,7 @@ namespace WriterManager
                             openingTags.Add(@"sup");
                         }
                     }
-                    if (lastGlyph.Subscript || lastGlyph.Superscript)
+                    if (mainGlyph.Subscript || mainGlyph.Superscript)
                     {
                         bool a = !caretGlyph.Subscript && !caretGlyph.Superscript;
                         bool b = !Glyphs[i].Subscript && !Glyphs[i].Superscript;
