@@ -971,15 +971,15 @@ namespace WriterManager
                 DragText = false;
                 if (CaretIndex < SelectionStart)
                 {
-                    int a = GetParagraphIndex(CaretIndex);
-                    int b = GetParagraphIndex(SelectionEnd);
+                    int firstParagraph = GetParagraphIndex(CaretIndex);
+                    int lastParagraph = GetParagraphIndex(SelectionEnd);
 
                     List<Glyph> range = Glyphs.GetRange(SelectionStart, SelectionLength);
                     Glyphs.RemoveRange(SelectionStart, SelectionLength);
                     Glyphs.InsertRange(CaretIndex, range);
 
-                    UpdateParagraphs(a, b, 0);
-                    UpdateSpellCheck(a, b);
+                    UpdateParagraphs(firstParagraph, lastParagraph, 0);
+                    UpdateSpellCheck(firstParagraph, lastParagraph);
                     SelectionEnd = CaretIndex + SelectionLength;
                     SelectionStart = CaretIndex;
                     SelectionPivot = SelectionEnd;
@@ -989,15 +989,15 @@ namespace WriterManager
                 }
                 else if (CaretIndex > SelectionEnd)
                 {
-                    int a = GetParagraphIndex(SelectionStart);
-                    int b = GetParagraphIndex(CaretIndex);
+                    int firstParagraph = GetParagraphIndex(SelectionStart);
+                    int lastParagraph = GetParagraphIndex(CaretIndex);
 
                     List<Glyph> range = Glyphs.GetRange(SelectionStart, SelectionLength);
                     Glyphs.InsertRange(CaretIndex, range);
                     Glyphs.RemoveRange(SelectionStart, SelectionLength);
 
-                    UpdateParagraphs(a, b, 0);
-                    UpdateSpellCheck(a, b);
+                    UpdateParagraphs(firstParagraph, lastParagraph, 0);
+                    UpdateSpellCheck(firstParagraph, lastParagraph);
                     SelectionStart = CaretIndex + SelectionStart - SelectionEnd;
                     SelectionEnd = CaretIndex;
                     SelectionPivot = SelectionEnd;
@@ -2961,11 +2961,11 @@ namespace WriterManager
                     }
                     if (mainGlyph.Subscript || mainGlyph.Superscript)
                     {
-                        bool a = !caretGlyph.Subscript && !caretGlyph.Superscript;
-                        bool b = !Glyphs[i].Subscript && !Glyphs[i].Superscript;
-                        if (a != b)
+                        bool caretOnBaseline = !caretGlyph.Subscript && !caretGlyph.Superscript;
+                        bool glyphOnBaseline = !Glyphs[i].Subscript && !Glyphs[i].Superscript;
+                        if (caretOnBaseline != glyphOnBaseline)
                         {
-                            if (b)
+                            if (glyphOnBaseline)
                             {
                                 openingTags.Add(@"span style=""vertical-align: baseline""");
                             }
