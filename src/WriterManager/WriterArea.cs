@@ -421,9 +421,9 @@ namespace WriterManager
                 int i = CaretIndex - 1;
                 for (; i > 0; i--)
                 {
-                    bool A = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
-                    bool B = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
-                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && A || !B && A || B && !A && !Glyphs[i].IsWhiteSpace)
+                    bool letterOrDigit = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
+                    bool previousLetterOrDigit = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
+                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && letterOrDigit || !previousLetterOrDigit && letterOrDigit || previousLetterOrDigit && !letterOrDigit && !Glyphs[i].IsWhiteSpace)
                     {
                         break;
                     }
@@ -438,9 +438,9 @@ namespace WriterManager
                 for (; i < Glyphs.Count - 1; )
                 {
                     i++;
-                    bool A = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
-                    bool B = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
-                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && A || !B && A || B && !A && !Glyphs[i].IsWhiteSpace)
+                    bool letterOrDigit = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
+                    bool previousLetterOrDigit = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
+                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && letterOrDigit || !previousLetterOrDigit && letterOrDigit || previousLetterOrDigit && !letterOrDigit && !Glyphs[i].IsWhiteSpace)
                     {
                         break;
                     }
@@ -1597,8 +1597,8 @@ namespace WriterManager
 
             for (; start > Lines[CaretLine].FirstGlyph; start--)
             {
-                char A = Glyphs[start - 1].Text[0];
-                if (Char.IsWhiteSpace(A) || Char.IsPunctuation(A) || Char.IsSeparator(A) || Char.IsSymbol(A))
+                char c = Glyphs[start - 1].Text[0];
+                if (Char.IsWhiteSpace(c) || Char.IsPunctuation(c) || Char.IsSeparator(c) || Char.IsSymbol(c))
                 {
                     if (alpha)
                     {
@@ -1616,8 +1616,8 @@ namespace WriterManager
 
             for (; end < Lines[CaretLine].LastGlyph; end++)
             {
-                char A = Glyphs[end].Text[0];
-                if (Char.IsWhiteSpace(A))
+                char c = Glyphs[end].Text[0];
+                if (Char.IsWhiteSpace(c))
                 {
                     if (Glyphs[end].Text.Equals("\t"))
                     {
@@ -1625,7 +1625,7 @@ namespace WriterManager
                     }
                     whiteSpace = true;
                 }
-                else if (whiteSpace || Char.IsPunctuation(A) || Char.IsSeparator(A) || Char.IsSymbol(A))
+                else if (whiteSpace || Char.IsPunctuation(c) || Char.IsSeparator(c) || Char.IsSymbol(c))
                 {
                     break;
                 }
