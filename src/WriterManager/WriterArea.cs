@@ -3708,16 +3708,16 @@ namespace WriterManager
                             }
                         }
 
-                        FontType caretSpanFontType2 = new FontType(new Font(caretSpanFontFamily, caretSpanSizeInPoints, caretSpanFontStyle));
-                        caretSpanFontType = fontTypes.IndexOf(caretSpanFontType2);
+                        FontType spanFontType = new FontType(new Font(caretSpanFontFamily, caretSpanSizeInPoints, caretSpanFontStyle));
+                        caretSpanFontType = fontTypes.IndexOf(spanFontType);
                         if (caretSpanFontType == -1)
                         {
-                            fontTypes.Add(caretSpanFontType2);
+                            fontTypes.Add(spanFontType);
                             caretSpanFontType = fontTypes.Count - 1;
                         }
                         else
                         {
-                            caretSpanFontType2.Dispose();
+                            spanFontType.Dispose();
                         }
                     }
 
@@ -3800,10 +3800,10 @@ namespace WriterManager
                 }
                 else if (tags[i].StartsWith("a ", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    Dictionary<string, string> tagProperties2 = ParseTag(tags[i].Split('>')[0]);
-                    if (tagProperties2.ContainsKey(@"href"))
+                    Dictionary<string, string> tagLinkProperties = ParseTag(tags[i].Split('>')[0]);
+                    if (tagLinkProperties.ContainsKey(@"href"))
                     {
-                        string href = HttpUtility.HtmlDecode(tagProperties2[@"href"]);
+                        string href = HttpUtility.HtmlDecode(tagLinkProperties[@"href"]);
                         int linkIndex = Hyperlinks.IndexOf(href);
                         if (linkIndex == -1)
                         {
@@ -3815,8 +3815,8 @@ namespace WriterManager
                 }
                 else if (tags[i].StartsWith("img ", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    Dictionary<string, string> tagProperties2 = ParseTag(tags[i].Split('>')[0]);
-                    if (tagProperties2.ContainsKey(@"alt") && tagProperties2.ContainsKey(@"data-style"))
+                    Dictionary<string, string> tagImgProperties = ParseTag(tags[i].Split('>')[0]);
+                    if (tagImgProperties.ContainsKey(@"alt") && tagImgProperties.ContainsKey(@"data-style"))
                     {
                         Glyph caretImgGlyph = new Glyph("#", caretGlyph);
                         caretImgGlyph.ParagraphAlignment &= ~StyleType.VerticalAlignments;
@@ -3828,7 +3828,7 @@ namespace WriterManager
                         }
                         caretImgGlyph.FontIndex = typeIndex;
 
-                        Dictionary<string, string> styles = ParseStyle(tagProperties2[@"data-style"]);
+                        Dictionary<string, string> styles = ParseStyle(tagImgProperties[@"data-style"]);
                         FontStyle imgStyle = FontStyle.Regular;
                         if (styles.ContainsKey("font-weight") && styles["font-weight"].IndexOf("bold", StringComparison.InvariantCultureIgnoreCase) != -1)
                         {
@@ -3857,7 +3857,7 @@ namespace WriterManager
                         mathRegion.Font = new FontInfo(styles["font-family"].Trim('\''), float.Parse(styles["font-size"].Replace("pt", ""), NumberStyles.Float, CultureInfo.InvariantCulture), imgStyle);
                         try
                         {
-                            mathRegion.Terms = TermsConverter.ToTerms(Converter.CorrectExpressionString(HttpUtility.HtmlDecode(tagProperties2[@"alt"]),
+                            mathRegion.Terms = TermsConverter.ToTerms(Converter.CorrectExpressionString(HttpUtility.HtmlDecode(tagImgProperties[@"alt"]),
                                 GlobalProfile.DecimalSymbolStandard, GlobalParams.DecimalSymbol,
                                 GlobalProfile.ArgumentsSeparatorStandard, GlobalParams.ArgumentsSeparator));
                             mathRegion.PrePainter();
