@@ -358,7 +358,7 @@ namespace WriterManager
         public void OnCommandSend(string value)
         {
             GlobalEnvironment.LogInfo(@"> OnCommandSend");
-            string e = "CommandSent";
+            string propertyName = "CommandSent";
 
             if (value.Equals("SELECTALL"))
             {
@@ -480,7 +480,7 @@ namespace WriterManager
                             SelectNone();
                             UpdateParagraphs(oldParagraphStart, oldParagraphEnd, -oldGlyphsCount);
                             UpdateSpellCheck(oldParagraphStart, oldParagraphStart);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else if (Control.ModifierKeys == Keys.Shift && (value.Equals("\r") || value.Equals("ENTER")))
                         {
@@ -492,7 +492,7 @@ namespace WriterManager
                                 SelectNone();
                                 UpdateParagraphs(oldParagraphStart, oldParagraphEnd, 1 - oldGlyphsCount);
                                 UpdateSpellCheck(oldParagraphStart, oldParagraphStart);
-                                e = "Text";
+                                propertyName = "Text";
                             }
                         }
                         else if (value.Equals("TAB"))
@@ -503,7 +503,7 @@ namespace WriterManager
                             SelectNone();
                             UpdateParagraphs(oldParagraphStart, oldParagraphEnd, 1 - oldGlyphsCount);
                             UpdateSpellCheck(oldParagraphStart, oldParagraphStart);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else
                         {
@@ -540,7 +540,7 @@ namespace WriterManager
                         {
                             CaretIndex = 0;
                         }
-                        e = "arrows";
+                        propertyName = "arrows";
                     }
                     else if (value.Equals("RIGHT"))
                     {
@@ -549,7 +549,7 @@ namespace WriterManager
                         {
                             CaretIndex = Glyphs.Count - 1;
                         }
-                        e = "arrows";
+                        propertyName = "arrows";
                     }
                     else
                     {
@@ -585,7 +585,7 @@ namespace WriterManager
                                 UpdateParagraphs(oldParagraph, oldNextParagraph, 0);
                             }
                             UpdateSpellCheck(GetParagraphIndex(CaretIndex), GetParagraphIndex(CaretIndex));
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else if (value.Equals("DELETE"))
                         {
@@ -600,7 +600,7 @@ namespace WriterManager
                             Glyphs.RemoveAt(CaretIndex);
                             UpdateParagraphs(oldParagraph, oldNextParagraph, -1);
                             UpdateSpellCheck(oldParagraph, oldParagraph);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else if (Control.ModifierKeys == Keys.Shift && (value.Equals("\r") || value.Equals("ENTER")))
                         {
@@ -610,7 +610,7 @@ namespace WriterManager
                                 CaretIndex++;
                                 UpdateParagraphs(oldParagraph, oldNextParagraph, 1);
                                 UpdateSpellCheck(oldParagraph, oldParagraph + 1);
-                                e = "Text";
+                                propertyName = "Text";
                             }
                         }
                         else if (value.Equals("TAB"))
@@ -619,7 +619,7 @@ namespace WriterManager
                             CaretIndex++;
                             UpdateParagraphs(oldParagraph, oldNextParagraph, 1);
                             UpdateSpellCheck(oldParagraph, oldNextParagraph);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else
                         {
@@ -654,7 +654,7 @@ namespace WriterManager
             {
                 UpdateSpellCheck(GetParagraphIndex(_SpellCheckPlaceholder));
             }
-            OnWriterAreaChanged(e);
+            OnWriterAreaChanged(propertyName);
         }
         public void OnKeyDown(KeyEventOptions e)
         {
