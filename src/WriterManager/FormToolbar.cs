@@ -1262,9 +1262,8 @@ namespace WriterManager
                 // There is nothing to do when the text is the item already selected from the list.
                 if (toolStripComboBox2.SelectedItem == null || toolStripComboBox2.SelectedItem.ToString() != inputFontSize)
                 {
-                    // temp is the same List as FontSizes, not a copy. Added sizes therefore stay
-                    // for the life of the form and appear in every later rebuild.
-                    List<float> temp = this.FontSizes;
+                    // Added sizes stay in FontSizes for the life of the form and appear in every
+                    // later rebuild.
                     float f = 1;
 
                     try
@@ -1285,26 +1284,26 @@ namespace WriterManager
                     // 100 after 72, is appended by the check after the loop. That check cannot
                     // fire for a value already inserted, because the last element is then still
                     // larger.
-                    if (!temp.Contains(f))
+                    if (!this.FontSizes.Contains(f))
                     {
-                        for (int i = 0; i < temp.Count; i++)
+                        for (int i = 0; i < this.FontSizes.Count; i++)
                         {
-                            if (f < temp[i])
+                            if (f < this.FontSizes[i])
                             {
-                                temp.Insert(i, f);
+                                this.FontSizes.Insert(i, f);
                                 break;
                             }
                         }
 
-                        if (f > temp[temp.Count - 1])
+                        if (f > this.FontSizes[this.FontSizes.Count - 1])
                         {
-                            temp.Add(f);
+                            this.FontSizes.Add(f);
                         }
 
                         toolStripComboBox2.Items.Clear();
-                        for (int i = 0; i < temp.Count; i++)
+                        for (int i = 0; i < this.FontSizes.Count; i++)
                         {
-                            string value = temp[i].ToString();
+                            string value = this.FontSizes[i].ToString();
                             toolStripComboBox2.Items.Add(value);
 
                             // This matches float.ToString against the raw text, so the typed item
