@@ -53,7 +53,7 @@ namespace WriterManager
         private FontToolStripComboBox toolStripComboBox1;
         private ToolStripEx toolStripCharacter;
         private ToolStripDropDownButton toolStripDropDownButtonMore;
-        private ToolStripMenuItem toolStripMenuItemSetAsDefau;
+        private ToolStripMenuItem toolStripMenuItemSetAsDefault;
         private ToolStripMenuItem toolStripMenuItemToUpper;
         private ToolStripMenuItem toolStripMenuItemToLower;
         private ToolStripMenuItem toolStripMenuItemStatistics;
@@ -1377,7 +1377,7 @@ namespace WriterManager
             this.toolStripMenuItemToggleCase = new ToolStripMenuItem();
             this.toolStripButtonFind = new ToolStripButton();
             this.toolStripDropDownButtonMore = new ToolStripDropDownButton();
-            this.toolStripMenuItemSetAsDefau = new ToolStripMenuItem();
+            this.toolStripMenuItemSetAsDefault = new ToolStripMenuItem();
             this.toolStripSeparator7 = new ToolStripSeparator();
             this.toolStripMenuItemStatistics = new ToolStripMenuItem();
             this.toolStripSeparator8 = new ToolStripSeparator();
@@ -1766,7 +1766,7 @@ namespace WriterManager
             this.toolStripDropDownButtonMore.BackColor = SystemColors.Control;
             this.toolStripDropDownButtonMore.DisplayStyle = ToolStripItemDisplayStyle.Image;
             this.toolStripDropDownButtonMore.DropDownItems.AddRange(new ToolStripItem[] {
-            this.toolStripMenuItemSetAsDefau,
+            this.toolStripMenuItemSetAsDefault,
             this.toolStripSeparator7,
             this.toolStripMenuItemStatistics,
             this.toolStripSeparator8,
@@ -1781,13 +1781,13 @@ namespace WriterManager
             this.toolStripDropDownButtonMore.Text = "≡";
             this.toolStripDropDownButtonMore.ToolTipText = "More...";
             // 
-            // toolStripMenuItemSetAsDefau
+            // toolStripMenuItemSetAsDefault
             // 
-            this.toolStripMenuItemSetAsDefau.Name = "toolStripMenuItemSetAsDefau";
-            this.toolStripMenuItemSetAsDefau.ShortcutKeyDisplayString = "";
-            this.toolStripMenuItemSetAsDefau.Size = new Size(205, 22);
-            this.toolStripMenuItemSetAsDefau.Text = "Set as default style";
-            this.toolStripMenuItemSetAsDefau.Click += new System.EventHandler(this.ToolStripMenuItemSetAsDefaultClick);
+            this.toolStripMenuItemSetAsDefault.Name = "toolStripMenuItemSetAsDefault";
+            this.toolStripMenuItemSetAsDefault.ShortcutKeyDisplayString = "";
+            this.toolStripMenuItemSetAsDefault.Size = new Size(205, 22);
+            this.toolStripMenuItemSetAsDefault.Text = "Set as default style";
+            this.toolStripMenuItemSetAsDefault.Click += new System.EventHandler(this.ToolStripMenuItemSetAsDefaultClick);
             // 
             // toolStripSeparator7
             // 
