@@ -46,7 +46,7 @@ namespace WriterManager
                     return;
                 }
 
-                Font _F = ((FontItem)Items[e.Index]).Font;
+                Font font = ((FontItem)Items[e.Index]).Font;
                 string text = ((FontItem)Items[e.Index]).ToString();
 
                 // Some installed fonts fail to render; the name is then drawn in the control font
@@ -55,15 +55,15 @@ namespace WriterManager
                 {
                     if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
                     {
-                        e.Graphics.DrawString(text, _F, SystemBrushes.HighlightText, e.Bounds, SF);
+                        e.Graphics.DrawString(text, font, SystemBrushes.HighlightText, e.Bounds, SF);
                     }
                     else
-                        e.Graphics.DrawString(text, _F, SystemBrushes.WindowText, e.Bounds, SF);
+                        e.Graphics.DrawString(text, font, SystemBrushes.WindowText, e.Bounds, SF);
                 }
-                catch (Exception R)
+                catch (Exception ex)
                 {
                     e.Graphics.DrawString(text, this.Font, Brushes.Red, e.Bounds, SF);
-                    GlobalEnvironment.LogInfo("Error while rendering: {0} [Exception: {1}]", text, R);
+                    GlobalEnvironment.LogInfo("Error while rendering: {0} [Exception: {1}]", text, ex);
                 }
             }
         }
@@ -86,15 +86,15 @@ namespace WriterManager
 
                 string text = ((FontItem)Items[e.Index]).ToString();
                 // The extra "#" adds some padding to the measured width.
-                SizeF sf;
+                SizeF size;
                 using (Graphics g = ComboBox.CreateGraphics())
-                    sf = g.MeasureString(text + "#", ((FontItem)Items[e.Index]).Font);
-                e.ItemWidth = (int)sf.Width;
+                    size = g.MeasureString(text + "#", ((FontItem)Items[e.Index]).Font);
+                e.ItemWidth = (int)size.Width;
                 if (e.ItemWidth > iDropWidth)
                 {
                     iDropWidth = e.ItemWidth;
                 }
-                e.ItemHeight = (int)sf.Height + 4;
+                e.ItemHeight = (int)size.Height + 4;
                 // Heights above 25 are set to 24; a height of exactly 25 is kept.
                 if (e.ItemHeight > 25)
                     e.ItemHeight = 24;
