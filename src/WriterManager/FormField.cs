@@ -38,16 +38,16 @@ namespace WriterManager
 
             // -
 
-            var tmp = new List<string>();
+            var categories = new List<string>();
             // Sorting keeps this entry first only because "-" sorts before letters; GetFieldTypes
             // treats index 0 as "all categories".
-            tmp.Add("----- all categories -----");
-            tmp.AddRange(GlobalEnvironment.FieldDictionary.GetCategories());
+            categories.Add("----- all categories -----");
+            categories.AddRange(GlobalEnvironment.FieldDictionary.GetCategories());
             foreach (var category in region.FieldDictionary.GetCategories())
-                if (!tmp.Contains(category)) tmp.Add(category);
-            tmp.Sort();
+                if (!categories.Contains(category)) categories.Add(category);
+            categories.Sort();
 
-            comboBox101.DataSource = tmp;
+            comboBox101.DataSource = categories;
 
             // The default category is applied only when no field is selected, or the selected
             // updatable field already has that category.
@@ -136,7 +136,7 @@ namespace WriterManager
 
         private void GetFieldTypes()
         {
-            var list = new List<FieldDictionaryEntry>();
+            var entries = new List<FieldDictionaryEntry>();
 
             IEnumerator<FieldDictionaryEntry> e = GlobalEnvironment.FieldDictionary.GetEnumerator();
             while (e.MoveNext())
@@ -144,17 +144,17 @@ namespace WriterManager
                 // Entries from both dictionaries are gathered; an entry present in both appears
                 // twice.
                 if (comboBox101.SelectedIndex == 0 || e.Current.Category == (string)comboBox101.SelectedValue)
-                    list.Add(e.Current);
+                    entries.Add(e.Current);
             }
             e = WA.FieldDictionary.GetEnumerator();
             while (e.MoveNext())
             {
                 if (comboBox101.SelectedIndex == 0 || e.Current.Category == (string)comboBox101.SelectedValue)
-                    list.Add(e.Current);
+                    entries.Add(e.Current);
             }
 
-            list.Sort();
-            listBoxEx101.DataSource = list;
+            entries.Sort();
+            listBoxEx101.DataSource = entries;
             listBoxEx101.DisplayMember = "Type";
             listBoxEx101.ValueMember = "ID";
         }
