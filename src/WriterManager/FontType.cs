@@ -15,9 +15,9 @@ namespace WriterManager
         public int CapHeight { get; private set; }
 
         public int UnderlineLocation { get; private set; }
-        public int UnderlineTickness { get; private set; }
+        public int UnderlineThickness { get; private set; }
         public int StrikeoutLocation { get; private set; }
-        public int StrikeoutTickness { get; private set; }
+        public int StrikeoutThickness { get; private set; }
 
         public int WidthCorrection { get; private set; }
 
@@ -97,9 +97,9 @@ namespace WriterManager
                     // Measures
 
                     int underlineLocation = -1;
-                    int underlineTickness = 0;
+                    int underlineThickness = 0;
                     int strikeoutLocation = -1;
-                    int strikeoutTickness = 0;
+                    int strikeoutThickness = 0;
 
                     // Each colour channel at 255 marks a line pixel; the first hit is the top of
                     // the line and the count is its thickness.
@@ -108,13 +108,13 @@ namespace WriterManager
                         Color color = image.GetPixel(0, h);
                         if (color.R == 255)     // red
                         {
-                            underlineTickness++;
+                            underlineThickness++;
                             if (underlineLocation == -1)
                                 underlineLocation = h;
                         }
                         if (color.B == 255)     // blue
                         {
-                            strikeoutTickness++;
+                            strikeoutThickness++;
                             if (strikeoutLocation == -1)
                                 strikeoutLocation = h;
                         }
@@ -125,7 +125,7 @@ namespace WriterManager
                     if (underlineLocation == -1)
                         using (Font underlineFont = new Font(Font, underlineStyle))
                             MeasureLine(image, g, "____________", underlineFont,
-                                0.0f - 2 * Font.Height, ref underlineLocation, ref underlineTickness);
+                                0.0f - 2 * Font.Height, ref underlineLocation, ref underlineThickness);
 
                     // Nor a strike-out: a hyphen, drawn the same way with column 0 through its
                     // middle, stands in for it.
@@ -134,7 +134,7 @@ namespace WriterManager
                         Font strikeoutFont = new Font(Font, strikeoutStyle);
                         MeasureLine(image, g, "-", strikeoutFont,
                             -g.MeasureString("-", strikeoutFont, PointF.Empty, StringFormat.GenericTypographic).Width / 2,
-                            ref strikeoutLocation, ref strikeoutTickness);
+                            ref strikeoutLocation, ref strikeoutThickness);
                         strikeoutFont.Dispose();
                     }
 
@@ -150,17 +150,17 @@ namespace WriterManager
 
                     // Location is the middle of the line; e.g. top at row 14 with thickness 3
                     // gives 14 + 1 = 15. If no pixel was found the result is -1.
-                    UnderlineLocation = underlineLocation + underlineTickness / 2;
-                    UnderlineTickness = underlineTickness;
-                    StrikeoutLocation = strikeoutLocation + strikeoutTickness / 2;
-                    StrikeoutTickness = strikeoutTickness;
+                    UnderlineLocation = underlineLocation + underlineThickness / 2;
+                    UnderlineThickness = underlineThickness;
+                    StrikeoutLocation = strikeoutLocation + strikeoutThickness / 2;
+                    StrikeoutThickness = strikeoutThickness;
                 }
             }
         }
 
         // Draws the text alone at x and counts the rows its ink takes in column 0: the first is
         // the top of the line and the count its thickness.
-        private static void MeasureLine(Bitmap image, Graphics g, string text, Font font, float x, ref int location, ref int tickness)
+        private static void MeasureLine(Bitmap image, Graphics g, string text, Font font, float x, ref int location, ref int thickness)
         {
             g.Clear(Color.Transparent);
             g.DrawString(text, font, Brushes.Black, x, 0.0f, StringFormat.GenericTypographic);
@@ -168,7 +168,7 @@ namespace WriterManager
             {
                 if (image.GetPixel(0, h).A > 0)
                 {
-                    tickness++;
+                    thickness++;
                     if (location == -1)
                         location = h;
                 }
@@ -187,9 +187,9 @@ namespace WriterManager
                 CellHeight = CellHeight,
                 CapHeight = CapHeight,
                 UnderlineLocation = UnderlineLocation,
-                UnderlineTickness = UnderlineTickness,
+                UnderlineThickness = UnderlineThickness,
                 StrikeoutLocation = StrikeoutLocation,
-                StrikeoutTickness = StrikeoutTickness,
+                StrikeoutThickness = StrikeoutThickness,
                 WidthCorrection = WidthCorrection
             };
         }

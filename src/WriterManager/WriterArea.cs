@@ -2343,7 +2343,7 @@ namespace WriterManager
 
                             if (fontMetrics.Font.Underline)
                             {
-                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.UnderlineTickness))
+                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.UnderlineThickness))
                                 {
                                     float textY = myY + deltaY + fontMetrics.UnderlineLocation;
                                     g.DrawLine(pen, myX - 1, textY, myX + Glyphs[i].Width + Glyphs[i].RightPadding - 1, textY);
@@ -2351,7 +2351,7 @@ namespace WriterManager
                             }
                             if (fontMetrics.Font.Strikeout)
                             {
-                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.StrikeoutTickness))
+                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.StrikeoutThickness))
                                 {
                                     float textY = myY + deltaY + fontMetrics.StrikeoutLocation;
                                     g.DrawLine(pen, myX - 1, textY, myX + Glyphs[i].Width + Glyphs[i].RightPadding - 1, textY);
