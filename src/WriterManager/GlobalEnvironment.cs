@@ -787,7 +787,7 @@ namespace WriterManager
         {
             // This is the inverse ratio with no rounding: 16px gives 12pt, and 13px gives 9.75pt.
             // A round trip through PointsToPixels can therefore lose a fraction of a point.
-            return (Single)(pixels * 72f / 96f);
+            return pixels * 72f / 96f;
         }
 
         #endregion Unit Conversion
