@@ -84,7 +84,7 @@ namespace WriterManager {
 			// Hide the warning before selecting the stored mode; that selection matches the
 			// current mode, so it never shows the warning.
 			label202.Visible = false;
-			this.comboBox201.SelectedIndex = (int)(GlobalEnvironment.HtmlImgToClipboard == ImageSharingMode.DataURI ? 0 : 1);
+			this.comboBox201.SelectedIndex = GlobalEnvironment.HtmlImgToClipboard == ImageSharingMode.DataURI ? 0 : 1;
 
 			label401.Visible = GlobalEnvironment.PowerModeEnabled;
 			// The Debug tab stays hidden unless power mode or the debug log is on; Ctrl+Shift+D on
@@ -644,7 +644,7 @@ namespace WriterManager {
 			// Take the backups before setting comboBox1, because that fires
 			// ComboBox1SelectedIndexChanged, which sets the spin value and so writes a new spacing
 			// into the area.
-			LineSpacingBackup = (float)region.LineSpacing;
+			LineSpacingBackup = region.LineSpacing;
 			IsExactLineSpacingBackup = region.IsExactLineSpacing;
 
 			this.comboBox1.SelectedIndex = region.IsExactLineSpacing ? 1 : 0;
