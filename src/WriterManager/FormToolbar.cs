@@ -53,7 +53,7 @@ namespace WriterManager
         private FontToolStripComboBox toolStripComboBox1;
         private ToolStripEx toolStripCharacter;
         private ToolStripDropDownButton toolStripDropDownButtonMore;
-        private ToolStripMenuItem toolStripMenuItemSetAsDefau;
+        private ToolStripMenuItem toolStripMenuItemSetAsDefault;
         private ToolStripMenuItem toolStripMenuItemToUpper;
         private ToolStripMenuItem toolStripMenuItemToLower;
         private ToolStripMenuItem toolStripMenuItemStatistics;
@@ -1262,9 +1262,8 @@ namespace WriterManager
                 // There is nothing to do when the text is the item already selected from the list.
                 if (toolStripComboBox2.SelectedItem == null || toolStripComboBox2.SelectedItem.ToString() != inputFontSize)
                 {
-                    // temp is the same List as FontSizes, not a copy. Added sizes therefore stay
-                    // for the life of the form and appear in every later rebuild.
-                    List<float> temp = this.FontSizes;
+                    // Added sizes stay in FontSizes for the life of the form and appear in every
+                    // later rebuild.
                     float f = 1;
 
                     try
@@ -1285,26 +1284,26 @@ namespace WriterManager
                     // 100 after 72, is appended by the check after the loop. That check cannot
                     // fire for a value already inserted, because the last element is then still
                     // larger.
-                    if (!temp.Contains(f))
+                    if (!this.FontSizes.Contains(f))
                     {
-                        for (int i = 0; i < temp.Count; i++)
+                        for (int i = 0; i < this.FontSizes.Count; i++)
                         {
-                            if (f < temp[i])
+                            if (f < this.FontSizes[i])
                             {
-                                temp.Insert(i, f);
+                                this.FontSizes.Insert(i, f);
                                 break;
                             }
                         }
 
-                        if (f > temp[temp.Count - 1])
+                        if (f > this.FontSizes[this.FontSizes.Count - 1])
                         {
-                            temp.Add(f);
+                            this.FontSizes.Add(f);
                         }
 
                         toolStripComboBox2.Items.Clear();
-                        for (int i = 0; i < temp.Count; i++)
+                        for (int i = 0; i < this.FontSizes.Count; i++)
                         {
-                            string value = temp[i].ToString();
+                            string value = this.FontSizes[i].ToString();
                             toolStripComboBox2.Items.Add(value);
 
                             // This matches float.ToString against the raw text, so the typed item
@@ -1378,7 +1377,7 @@ namespace WriterManager
             this.toolStripMenuItemToggleCase = new ToolStripMenuItem();
             this.toolStripButtonFind = new ToolStripButton();
             this.toolStripDropDownButtonMore = new ToolStripDropDownButton();
-            this.toolStripMenuItemSetAsDefau = new ToolStripMenuItem();
+            this.toolStripMenuItemSetAsDefault = new ToolStripMenuItem();
             this.toolStripSeparator7 = new ToolStripSeparator();
             this.toolStripMenuItemStatistics = new ToolStripMenuItem();
             this.toolStripSeparator8 = new ToolStripSeparator();
@@ -1767,7 +1766,7 @@ namespace WriterManager
             this.toolStripDropDownButtonMore.BackColor = SystemColors.Control;
             this.toolStripDropDownButtonMore.DisplayStyle = ToolStripItemDisplayStyle.Image;
             this.toolStripDropDownButtonMore.DropDownItems.AddRange(new ToolStripItem[] {
-            this.toolStripMenuItemSetAsDefau,
+            this.toolStripMenuItemSetAsDefault,
             this.toolStripSeparator7,
             this.toolStripMenuItemStatistics,
             this.toolStripSeparator8,
@@ -1782,13 +1781,13 @@ namespace WriterManager
             this.toolStripDropDownButtonMore.Text = "≡";
             this.toolStripDropDownButtonMore.ToolTipText = "More...";
             // 
-            // toolStripMenuItemSetAsDefau
+            // toolStripMenuItemSetAsDefault
             // 
-            this.toolStripMenuItemSetAsDefau.Name = "toolStripMenuItemSetAsDefau";
-            this.toolStripMenuItemSetAsDefau.ShortcutKeyDisplayString = "";
-            this.toolStripMenuItemSetAsDefau.Size = new Size(205, 22);
-            this.toolStripMenuItemSetAsDefau.Text = "Set as default style";
-            this.toolStripMenuItemSetAsDefau.Click += new System.EventHandler(this.ToolStripMenuItemSetAsDefaultClick);
+            this.toolStripMenuItemSetAsDefault.Name = "toolStripMenuItemSetAsDefault";
+            this.toolStripMenuItemSetAsDefault.ShortcutKeyDisplayString = "";
+            this.toolStripMenuItemSetAsDefault.Size = new Size(205, 22);
+            this.toolStripMenuItemSetAsDefault.Text = "Set as default style";
+            this.toolStripMenuItemSetAsDefault.Click += new System.EventHandler(this.ToolStripMenuItemSetAsDefaultClick);
             // 
             // toolStripSeparator7
             // 

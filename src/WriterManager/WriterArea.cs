@@ -257,7 +257,7 @@ namespace WriterManager
             DisabledStyles = region.DisabledStyles;
             DisableOuterClicks = region.DisableOuterClicks;
 
-            LineSpacing = (float)region.LineSpacing;
+            LineSpacing = region.LineSpacing;
             IsExactLineSpacing = region.IsExactLineSpacing;
             LineGapPx = region.LineGapPx;
 
@@ -300,7 +300,7 @@ namespace WriterManager
 
             DoubleClick = new Timer();
             DoubleClick.Interval = 300;
-            DoubleClick.Elapsed += new ElapsedEventHandler(DoubleCLickElapsed);
+            DoubleClick.Elapsed += new ElapsedEventHandler(DoubleClickElapsed);
 
             CaretBlink = new Timer();
             CaretBlink.Interval = 600;
@@ -358,7 +358,7 @@ namespace WriterManager
         public void OnCommandSend(string value)
         {
             GlobalEnvironment.LogInfo(@"> OnCommandSend");
-            string e = "CommandSent";
+            string propertyName = "CommandSent";
 
             if (value.Equals("SELECTALL"))
             {
@@ -421,9 +421,9 @@ namespace WriterManager
                 int i = CaretIndex - 1;
                 for (; i > 0; i--)
                 {
-                    bool A = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
-                    bool B = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
-                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && A || !B && A || B && !A && !Glyphs[i].IsWhiteSpace)
+                    bool letterOrDigit = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
+                    bool previousLetterOrDigit = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
+                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && letterOrDigit || !previousLetterOrDigit && letterOrDigit || previousLetterOrDigit && !letterOrDigit && !Glyphs[i].IsWhiteSpace)
                     {
                         break;
                     }
@@ -438,9 +438,9 @@ namespace WriterManager
                 for (; i < Glyphs.Count - 1; )
                 {
                     i++;
-                    bool A = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
-                    bool B = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
-                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && A || !B && A || B && !A && !Glyphs[i].IsWhiteSpace)
+                    bool letterOrDigit = Char.IsLetterOrDigit(Glyphs[i].Text[0]);
+                    bool previousLetterOrDigit = Char.IsLetterOrDigit(Glyphs[i - 1].Text[0]);
+                    if (Glyphs[i].IsNewLine || Glyphs[i - 1].IsNewLine || Glyphs[i - 1].IsWhiteSpace && letterOrDigit || !previousLetterOrDigit && letterOrDigit || previousLetterOrDigit && !letterOrDigit && !Glyphs[i].IsWhiteSpace)
                     {
                         break;
                     }
@@ -480,7 +480,7 @@ namespace WriterManager
                             SelectNone();
                             UpdateParagraphs(oldParagraphStart, oldParagraphEnd, -oldGlyphsCount);
                             UpdateSpellCheck(oldParagraphStart, oldParagraphStart);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else if (Control.ModifierKeys == Keys.Shift && (value.Equals("\r") || value.Equals("ENTER")))
                         {
@@ -492,7 +492,7 @@ namespace WriterManager
                                 SelectNone();
                                 UpdateParagraphs(oldParagraphStart, oldParagraphEnd, 1 - oldGlyphsCount);
                                 UpdateSpellCheck(oldParagraphStart, oldParagraphStart);
-                                e = "Text";
+                                propertyName = "Text";
                             }
                         }
                         else if (value.Equals("TAB"))
@@ -503,7 +503,7 @@ namespace WriterManager
                             SelectNone();
                             UpdateParagraphs(oldParagraphStart, oldParagraphEnd, 1 - oldGlyphsCount);
                             UpdateSpellCheck(oldParagraphStart, oldParagraphStart);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else
                         {
@@ -540,7 +540,7 @@ namespace WriterManager
                         {
                             CaretIndex = 0;
                         }
-                        e = "arrows";
+                        propertyName = "arrows";
                     }
                     else if (value.Equals("RIGHT"))
                     {
@@ -549,7 +549,7 @@ namespace WriterManager
                         {
                             CaretIndex = Glyphs.Count - 1;
                         }
-                        e = "arrows";
+                        propertyName = "arrows";
                     }
                     else
                     {
@@ -585,7 +585,7 @@ namespace WriterManager
                                 UpdateParagraphs(oldParagraph, oldNextParagraph, 0);
                             }
                             UpdateSpellCheck(GetParagraphIndex(CaretIndex), GetParagraphIndex(CaretIndex));
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else if (value.Equals("DELETE"))
                         {
@@ -600,7 +600,7 @@ namespace WriterManager
                             Glyphs.RemoveAt(CaretIndex);
                             UpdateParagraphs(oldParagraph, oldNextParagraph, -1);
                             UpdateSpellCheck(oldParagraph, oldParagraph);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else if (Control.ModifierKeys == Keys.Shift && (value.Equals("\r") || value.Equals("ENTER")))
                         {
@@ -610,7 +610,7 @@ namespace WriterManager
                                 CaretIndex++;
                                 UpdateParagraphs(oldParagraph, oldNextParagraph, 1);
                                 UpdateSpellCheck(oldParagraph, oldParagraph + 1);
-                                e = "Text";
+                                propertyName = "Text";
                             }
                         }
                         else if (value.Equals("TAB"))
@@ -619,7 +619,7 @@ namespace WriterManager
                             CaretIndex++;
                             UpdateParagraphs(oldParagraph, oldNextParagraph, 1);
                             UpdateSpellCheck(oldParagraph, oldNextParagraph);
-                            e = "Text";
+                            propertyName = "Text";
                         }
                         else
                         {
@@ -654,7 +654,7 @@ namespace WriterManager
             {
                 UpdateSpellCheck(GetParagraphIndex(_SpellCheckPlaceholder));
             }
-            OnWriterAreaChanged(e);
+            OnWriterAreaChanged(propertyName);
         }
         public void OnKeyDown(KeyEventOptions e)
         {
@@ -971,15 +971,15 @@ namespace WriterManager
                 DragText = false;
                 if (CaretIndex < SelectionStart)
                 {
-                    int a = GetParagraphIndex(CaretIndex);
-                    int b = GetParagraphIndex(SelectionEnd);
+                    int firstParagraph = GetParagraphIndex(CaretIndex);
+                    int lastParagraph = GetParagraphIndex(SelectionEnd);
 
                     List<Glyph> range = Glyphs.GetRange(SelectionStart, SelectionLength);
                     Glyphs.RemoveRange(SelectionStart, SelectionLength);
                     Glyphs.InsertRange(CaretIndex, range);
 
-                    UpdateParagraphs(a, b, 0);
-                    UpdateSpellCheck(a, b);
+                    UpdateParagraphs(firstParagraph, lastParagraph, 0);
+                    UpdateSpellCheck(firstParagraph, lastParagraph);
                     SelectionEnd = CaretIndex + SelectionLength;
                     SelectionStart = CaretIndex;
                     SelectionPivot = SelectionEnd;
@@ -989,15 +989,15 @@ namespace WriterManager
                 }
                 else if (CaretIndex > SelectionEnd)
                 {
-                    int a = GetParagraphIndex(SelectionStart);
-                    int b = GetParagraphIndex(CaretIndex);
+                    int firstParagraph = GetParagraphIndex(SelectionStart);
+                    int lastParagraph = GetParagraphIndex(CaretIndex);
 
                     List<Glyph> range = Glyphs.GetRange(SelectionStart, SelectionLength);
                     Glyphs.InsertRange(CaretIndex, range);
                     Glyphs.RemoveRange(SelectionStart, SelectionLength);
 
-                    UpdateParagraphs(a, b, 0);
-                    UpdateSpellCheck(a, b);
+                    UpdateParagraphs(firstParagraph, lastParagraph, 0);
+                    UpdateSpellCheck(firstParagraph, lastParagraph);
                     SelectionStart = CaretIndex + SelectionStart - SelectionEnd;
                     SelectionEnd = CaretIndex;
                     SelectionPivot = SelectionEnd;
@@ -1056,8 +1056,7 @@ namespace WriterManager
             else if (Hyperlinks.Count > 0 && SelectedObject == -1)
             {
                 int paintTarget = -2;
-                Rectangle r = Bounds;
-                if (r.Contains((int)e.Location.X, (int)e.Location.Y))
+                if (Bounds.Contains((int)e.Location.X, (int)e.Location.Y))
                 {
                     int ind = GetGlyphFromPointer((int)e.Location.X - Location.X, (int)e.Location.Y - Location.Y);
                     paintTarget = (Glyphs[ind].Object != null || ind == Lines[Glyphs[ind].Line].LastGlyph ? -1 : Glyphs[ind].LinkIndex);
@@ -1598,8 +1597,8 @@ namespace WriterManager
 
             for (; start > Lines[CaretLine].FirstGlyph; start--)
             {
-                char A = Glyphs[start - 1].Text[0];
-                if (Char.IsWhiteSpace(A) || Char.IsPunctuation(A) || Char.IsSeparator(A) || Char.IsSymbol(A))
+                char c = Glyphs[start - 1].Text[0];
+                if (Char.IsWhiteSpace(c) || Char.IsPunctuation(c) || Char.IsSeparator(c) || Char.IsSymbol(c))
                 {
                     if (alpha)
                     {
@@ -1617,8 +1616,8 @@ namespace WriterManager
 
             for (; end < Lines[CaretLine].LastGlyph; end++)
             {
-                char A = Glyphs[end].Text[0];
-                if (Char.IsWhiteSpace(A))
+                char c = Glyphs[end].Text[0];
+                if (Char.IsWhiteSpace(c))
                 {
                     if (Glyphs[end].Text.Equals("\t"))
                     {
@@ -1626,7 +1625,7 @@ namespace WriterManager
                     }
                     whiteSpace = true;
                 }
-                else if (whiteSpace || Char.IsPunctuation(A) || Char.IsSeparator(A) || Char.IsSymbol(A))
+                else if (whiteSpace || Char.IsPunctuation(c) || Char.IsSeparator(c) || Char.IsSymbol(c))
                 {
                     break;
                 }
@@ -1686,10 +1685,9 @@ namespace WriterManager
                     stringFormat.SetMeasurableCharacterRanges(charRange);
                     RectangleF rectf = new RectangleF(new PointF(0, 0), g.MeasureString(Glyphs[glyphIndex].Text + "#", fontMetrics.Font));
                     regionArray = g.MeasureCharacterRanges(Glyphs[glyphIndex].Text, fontMetrics.Font, rectf, stringFormat);
-                    int myWidth = 0;
                     RectangleF rect = regionArray[0].GetBounds(g);
                     regionArray[0].Dispose();
-                    return new Size(Math.Max(myWidth, (int)rect.Right - fontMetrics.WidthCorrection), fontMetrics.Font.Height);
+                    return new Size(Math.Max(0, (int)rect.Right - fontMetrics.WidthCorrection), fontMetrics.Font.Height);
                 }
             }
         }
@@ -2141,7 +2139,7 @@ namespace WriterManager
                     }
 
                     Lines[i].HorizontalPosition = horizontalPosition;
-                    int justificationLimit = (int)((float)BaseInnerSize.Width * 0.8);
+                    int justificationLimit = (int)(BaseInnerSize.Width * 0.8);
 
                     for (int j = Lines[i].FirstGlyph; j <= Lines[i].LastGlyph; j++)
                     {
@@ -2343,7 +2341,7 @@ namespace WriterManager
 
                             if (fontMetrics.Font.Underline)
                             {
-                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.UnderlineTickness))
+                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.UnderlineThickness))
                                 {
                                     float textY = myY + deltaY + fontMetrics.UnderlineLocation;
                                     g.DrawLine(pen, myX - 1, textY, myX + Glyphs[i].Width + Glyphs[i].RightPadding - 1, textY);
@@ -2351,7 +2349,7 @@ namespace WriterManager
                             }
                             if (fontMetrics.Font.Strikeout)
                             {
-                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.StrikeoutTickness))
+                                using (Pen pen = new Pen(target ? Color.Red : Colors[Glyphs[i].ForeColorIndex], fontMetrics.StrikeoutThickness))
                                 {
                                     float textY = myY + deltaY + fontMetrics.StrikeoutLocation;
                                     g.DrawLine(pen, myX - 1, textY, myX + Glyphs[i].Width + Glyphs[i].RightPadding - 1, textY);
@@ -2662,7 +2660,7 @@ namespace WriterManager
                 return string.Empty;
             }
 
-            Glyph lastGlyph = new Glyph("", 0, 0, 1, Alignments, Indent);
+            Glyph mainGlyph = new Glyph("", 0, 0, 1, Alignments, Indent);
 
             StringBuilder mainStyle = new StringBuilder();
             mainStyle.AppendFormat(CultureInfo.InvariantCulture, "font-family: '{0}'; font-size: {1}pt; ", FontTypes[0].FontFamily, FontTypes[0].SizeInPoints);
@@ -2797,15 +2795,15 @@ namespace WriterManager
             }
             tags.Push(@"div");
 
-            Glyph caretGlyph = lastGlyph.Clone();
+            Glyph caretGlyph = mainGlyph.Clone();
 
             if (Glyphs[start].IsNewLine)
             {
                 sb.Append(@"&nbsp;");
             }
-            else if (lastGlyph.LinkIndex != -1)
+            else if (mainGlyph.LinkIndex != -1)
             {
-                string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
+                string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[mainGlyph.LinkIndex]));
                 sb.AppendFormat(@"<{0}>", tag);
                 tags.Push(tag);
             }
@@ -2907,9 +2905,9 @@ namespace WriterManager
 
                     if (!Glyphs[i + 1].IsNewLine && i + 1 != Glyphs.Count - 1)
                     {
-                        if (lastGlyph.LinkIndex != -1)
+                        if (mainGlyph.LinkIndex != -1)
                         {
-                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[lastGlyph.LinkIndex]));
+                            string tag = string.Format(@"a href=""{0}""", HttpUtility.HtmlEncode(Hyperlinks[mainGlyph.LinkIndex]));
                             sb.AppendFormat(@"<{0}>", tag);
                             tags.Push(tag);
                         }
@@ -2919,7 +2917,7 @@ namespace WriterManager
                         sb.Append(@"&nbsp;");
                     }
 
-                    caretGlyph = lastGlyph.Clone();
+                    caretGlyph = mainGlyph.Clone();
                 }
                 else
                 {
@@ -2939,7 +2937,7 @@ namespace WriterManager
                             openingTags.Add(tag);
                         }
                     }
-                    if (Glyphs[i].Subscript != caretGlyph.Subscript && !lastGlyph.Subscript)
+                    if (Glyphs[i].Subscript != caretGlyph.Subscript && !mainGlyph.Subscript)
                     {
                         if (caretGlyph.Subscript)
                         {
@@ -2950,7 +2948,7 @@ namespace WriterManager
                             openingTags.Add(@"sub");
                         }
                     }
-                    if (Glyphs[i].Superscript != caretGlyph.Superscript && !lastGlyph.Superscript)
+                    if (Glyphs[i].Superscript != caretGlyph.Superscript && !mainGlyph.Superscript)
                     {
                         if (caretGlyph.Superscript)
                         {
@@ -2961,13 +2959,13 @@ namespace WriterManager
                             openingTags.Add(@"sup");
                         }
                     }
-                    if (lastGlyph.Subscript || lastGlyph.Superscript)
+                    if (mainGlyph.Subscript || mainGlyph.Superscript)
                     {
-                        bool a = !caretGlyph.Subscript && !caretGlyph.Superscript;
-                        bool b = !Glyphs[i].Subscript && !Glyphs[i].Superscript;
-                        if (a != b)
+                        bool caretOnBaseline = !caretGlyph.Subscript && !caretGlyph.Superscript;
+                        bool glyphOnBaseline = !Glyphs[i].Subscript && !Glyphs[i].Superscript;
+                        if (caretOnBaseline != glyphOnBaseline)
                         {
-                            if (b)
+                            if (glyphOnBaseline)
                             {
                                 openingTags.Add(@"span style=""vertical-align: baseline""");
                             }
@@ -3710,16 +3708,16 @@ namespace WriterManager
                             }
                         }
 
-                        FontType caretSpanFontType2 = new FontType(new Font(caretSpanFontFamily, caretSpanSizeInPoints, caretSpanFontStyle));
-                        caretSpanFontType = fontTypes.IndexOf(caretSpanFontType2);
+                        FontType spanFontType = new FontType(new Font(caretSpanFontFamily, caretSpanSizeInPoints, caretSpanFontStyle));
+                        caretSpanFontType = fontTypes.IndexOf(spanFontType);
                         if (caretSpanFontType == -1)
                         {
-                            fontTypes.Add(caretSpanFontType2);
+                            fontTypes.Add(spanFontType);
                             caretSpanFontType = fontTypes.Count - 1;
                         }
                         else
                         {
-                            caretSpanFontType2.Dispose();
+                            spanFontType.Dispose();
                         }
                     }
 
@@ -3802,10 +3800,10 @@ namespace WriterManager
                 }
                 else if (tags[i].StartsWith("a ", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    Dictionary<string, string> tagProperties2 = ParseTag(tags[i].Split('>')[0]);
-                    if (tagProperties2.ContainsKey(@"href"))
+                    Dictionary<string, string> tagLinkProperties = ParseTag(tags[i].Split('>')[0]);
+                    if (tagLinkProperties.ContainsKey(@"href"))
                     {
-                        string href = HttpUtility.HtmlDecode(tagProperties2[@"href"]);
+                        string href = HttpUtility.HtmlDecode(tagLinkProperties[@"href"]);
                         int linkIndex = Hyperlinks.IndexOf(href);
                         if (linkIndex == -1)
                         {
@@ -3817,8 +3815,8 @@ namespace WriterManager
                 }
                 else if (tags[i].StartsWith("img ", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    Dictionary<string, string> tagProperties2 = ParseTag(tags[i].Split('>')[0]);
-                    if (tagProperties2.ContainsKey(@"alt") && tagProperties2.ContainsKey(@"data-style"))
+                    Dictionary<string, string> tagImgProperties = ParseTag(tags[i].Split('>')[0]);
+                    if (tagImgProperties.ContainsKey(@"alt") && tagImgProperties.ContainsKey(@"data-style"))
                     {
                         Glyph caretImgGlyph = new Glyph("#", caretGlyph);
                         caretImgGlyph.ParagraphAlignment &= ~StyleType.VerticalAlignments;
@@ -3830,7 +3828,7 @@ namespace WriterManager
                         }
                         caretImgGlyph.FontIndex = typeIndex;
 
-                        Dictionary<string, string> styles = ParseStyle(tagProperties2[@"data-style"]);
+                        Dictionary<string, string> styles = ParseStyle(tagImgProperties[@"data-style"]);
                         FontStyle imgStyle = FontStyle.Regular;
                         if (styles.ContainsKey("font-weight") && styles["font-weight"].IndexOf("bold", StringComparison.InvariantCultureIgnoreCase) != -1)
                         {
@@ -3859,7 +3857,7 @@ namespace WriterManager
                         mathRegion.Font = new FontInfo(styles["font-family"].Trim('\''), float.Parse(styles["font-size"].Replace("pt", ""), NumberStyles.Float, CultureInfo.InvariantCulture), imgStyle);
                         try
                         {
-                            mathRegion.Terms = TermsConverter.ToTerms(Converter.CorrectExpressionString(HttpUtility.HtmlDecode(tagProperties2[@"alt"]),
+                            mathRegion.Terms = TermsConverter.ToTerms(Converter.CorrectExpressionString(HttpUtility.HtmlDecode(tagImgProperties[@"alt"]),
                                 GlobalProfile.DecimalSymbolStandard, GlobalParams.DecimalSymbol,
                                 GlobalProfile.ArgumentsSeparatorStandard, GlobalParams.ArgumentsSeparator));
                             mathRegion.PrePainter();
@@ -4545,7 +4543,7 @@ namespace WriterManager
         internal void ChangeHyperlinkDialog()
         {
             int oldLength = SelectionLength;
-            bool oldCaretVisible = HideCaret;
+            bool oldHideCaret = HideCaret;
 
             if (SelectionLength == 0)
             {
@@ -4621,7 +4619,7 @@ namespace WriterManager
                 {
                     SelectNone();
                 }
-                HideCaret = oldCaretVisible;
+                HideCaret = oldHideCaret;
             }
             OnWriterAreaChanged("Hyperlink");
             CaretBlink.Start();
@@ -5390,7 +5388,7 @@ namespace WriterManager
             }
         }
 
-        void DoubleCLickElapsed(object myObject, EventArgs myEventArgs)
+        void DoubleClickElapsed(object myObject, EventArgs myEventArgs)
         {
             DoubleClick.Stop();
         }
