@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing;
 using System.Security.Permissions;
 using System.Windows.Forms.Design;
@@ -155,13 +156,13 @@ namespace System.Windows.Forms{
         /// </summary>
         private VerticalMenu MyControl;
 
-        public override void Initialize(global::System.ComponentModel.IComponent component){
+        public override void Initialize(IComponent component){
             base.Initialize(component);
             MyControl = (VerticalMenu) component;
-            var selectionService = (global::System.ComponentModel.Design.ISelectionService) GetService(
-                typeof (global::System.ComponentModel.Design.ISelectionService));
-            var componentChangeService = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (global::System.ComponentModel.Design.IComponentChangeService));
+            var selectionService = (ISelectionService) GetService(
+                typeof (ISelectionService));
+            var componentChangeService = (IComponentChangeService) GetService(
+                typeof (IComponentChangeService));
             // These handlers are removed again in Dispose.
             selectionService.SelectionChanged += OnSelectionChanged;
             componentChangeService.ComponentRemoving += OnComponentRemoving;
@@ -173,10 +174,10 @@ namespace System.Windows.Forms{
             get { return MyControl.MenuToolStrip.Items; }
         }
 
-        public override global::System.ComponentModel.Design.DesignerVerbCollection Verbs{
+        public override DesignerVerbCollection Verbs{
             get{
-                return new global::System.ComponentModel.Design.DesignerVerbCollection{
-                                                                            new global::System.ComponentModel.Design.DesignerVerb(
+                return new DesignerVerbCollection{
+                                                                            new DesignerVerb(
                                                                                 "&Add Button", OnAddButton)
                                                                         };
             }
@@ -186,11 +187,11 @@ namespace System.Windows.Forms{
         }
 
         private void OnAddButton(object sender, EventArgs e){
-            var host = (global::System.ComponentModel.Design.IDesignerHost) GetService(typeof (global::System.ComponentModel.Design.IDesignerHost));
-            var change = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (global::System.ComponentModel.Design.IComponentChangeService));
+            var host = (IDesignerHost) GetService(typeof (IDesignerHost));
+            var change = (IComponentChangeService) GetService(
+                typeof (IComponentChangeService));
             // The transaction groups the add into one undo step in the designer.
-            global::System.ComponentModel.Design.DesignerTransaction tx = host.CreateTransaction("Add Item");
+            DesignerTransaction tx = host.CreateTransaction("Add Item");
             var button = (ToolStripButton) host.CreateComponent(typeof (ToolStripButton));
             // Changing and Changed notifications around the edit let the designer record and
             // serialize it.
@@ -200,10 +201,10 @@ namespace System.Windows.Forms{
             tx.Commit();
         }
 
-        private void OnComponentRemoving(object sender, global::System.ComponentModel.Design.ComponentEventArgs e){
-            var change = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (global::System.ComponentModel.Design.IComponentChangeService));
-            var host = (global::System.ComponentModel.Design.IDesignerHost) GetService(typeof (global::System.ComponentModel.Design.IDesignerHost));
+        private void OnComponentRemoving(object sender, ComponentEventArgs e){
+            var change = (IComponentChangeService) GetService(
+                typeof (IComponentChangeService));
+            var host = (IDesignerHost) GetService(typeof (IDesignerHost));
             if (e.Component is ToolStripButton){
                 var button = (ToolStripButton) e.Component;
                 // Only buttons belonging to this menu are removed from its strip.
@@ -239,10 +240,10 @@ namespace System.Windows.Forms{
         }
 
         protected override void Dispose(bool disposing){
-            var selectionService = (global::System.ComponentModel.Design.ISelectionService) GetService(
-                typeof (global::System.ComponentModel.Design.ISelectionService));
-            var componentChangeService = (global::System.ComponentModel.Design.IComponentChangeService) GetService(
-                typeof (global::System.ComponentModel.Design.IComponentChangeService));
+            var selectionService = (ISelectionService) GetService(
+                typeof (ISelectionService));
+            var componentChangeService = (IComponentChangeService) GetService(
+                typeof (IComponentChangeService));
             selectionService.SelectionChanged -= OnSelectionChanged;
             componentChangeService.ComponentRemoving -= OnComponentRemoving;
             base.Dispose(disposing);
